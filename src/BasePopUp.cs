@@ -82,10 +82,10 @@ public class BasePopUp : MonoBehaviour {
                 yield return new WaitForEndOfFrame();
             }
         }
-        // The manager's callback runs PreLoadComplete, which starts the open animation.
+        // The manager's callback loads the popup's own list; that ends in PreLoadComplete.
         PreLoadResourcesManager.Instance.StartPreLoad(delegate ()
         {
-            StartCoroutine(PreLoadComplete());
+            StartPreLoad();
         });
         // These listeners are removed again in OnDestroy.
         Messenger.AddListener("event_unlock_content", OnUnlockContents);

@@ -127,7 +127,7 @@ public class BaseView : MonoBehaviour
                             }
                             // Every streamed texture gets bilinear filtering. Its wrap mode comes
                             // from the asset setting.
-                            texture.wrapMode = asset.warpMode == BasePageManager.WrapMode.Repeat ? TextureWrapMode.Repeat : TextureWrapMode.Clamp;
+                            texture.wrapMode = asset.warpMode == BasePageManager.AssetWarpMode.Repeat ? TextureWrapMode.Repeat : TextureWrapMode.Clamp;
                             texture.filterMode = FilterMode.Bilinear;
                             loadedTexture2D[asset.path] = texture;
                             if (asset.type == BasePageManager.AssetType.Sprite)

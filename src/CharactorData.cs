@@ -249,7 +249,7 @@ public class CharactorData : MonoBehaviour
 		trans.GetComponent<SpriteRenderer>().sprite = sp;
 	}
 
-	public void ShowTextWithEnter(string content, float time, bool isRight = false, bool isSeat = false)
+	public void ShowTextWithEnter(string content, float time = 2.5f, bool isRight = false, bool isSeat = false)
 	{
 		// Stops any bubble still running so only one shows at a time. It also stops every other
 		// coroutine on this component, including LoadTexture.
@@ -347,7 +347,7 @@ public class CharactorData : MonoBehaviour
 				currentNum++;
 				int currentCount = content.Length < LineNum ? content.Length : LineNum;
 				currentLine = content.Substring(0, currentCount);
-				// A chunk that does not end in a space is cut back to its last space, and content
+				// A chunk that does not end in a space is cut back to its last space and kept; content
 				// then advances only to that space, so the next chunk starts with the space. If
 				// the only space is at index 0, or there is none, the whole 18-character chunk is
 				// kept and the word is split.
@@ -358,6 +358,7 @@ public class CharactorData : MonoBehaviour
 					{
 						currentLine = currentLine.Substring(0, spaceIndex);
 						subNum = spaceIndex;
+						fix += currentLine;
 					} else
 					{
 						fix += currentLine;

@@ -11,6 +11,7 @@ public class RingDesignManager : GamePageManager
     public RingDesignUIcontroller uiController;
     public RingDesignViewController viewController;
     public ParticleSystem replaceParticle;
+    public ParticleSystem quanpingParticle, quanpingsmallParticle, togetherParticle;
     public StoryViewController storyViewController;
     public ParticleSystem ringParticle;
 
