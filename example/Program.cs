@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using StandIn;
 
 /// <summary>
@@ -7,12 +8,25 @@ using StandIn;
 /// </summary>
 public static class Program
 {
+    /// <summary>Registers every scene and prefab: each builder class in this folder has a static Register().</summary>
+    public static void Register()
+    {
+        foreach (Type t in typeof(Program).Assembly.GetTypes())
+        {
+            MethodInfo m = t.GetMethod("Register", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
+            if (t != typeof(Program) && m != null)
+            {
+                m.Invoke(null, null);
+            }
+        }
+    }
+
     public static int Main(string[] args)
     {
         Host.Reset();
-        string first = args.Length > 0 ? args[0] : "LaunchPage";
-        Host.LoadScene(first);
-        Host.Run(20f);
+        Register();
+        Host.LoadScene(args.Length > 0 ? args[0] : "LaunchPage");
+        Host.Run(args.Length > 1 ? float.Parse(args[1]) : 20f);
         foreach (string line in Host.Log)
         {
             Console.WriteLine(line);

@@ -54,7 +54,8 @@ public class PaintGrid
                 {
                     continue;
                 }
-                var centre = new Vector2(((x + 0.5f) / m_cells - 0.5f) * m_size.x, ((y + 0.5f) / m_cells - 0.5f) * m_size.y);
+                var centre = new Vector2(((x + 0.5f) / m_cells - 0.5f) * m_size.x,
+                    ((y + 0.5f) / m_cells - 0.5f) * m_size.y);
                 if (DistanceToSegment(centre, from, p) <= m_brush)
                 {
                     m_marked[i] = true;

@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Drags a world sprite by its 2D collider: a press over the collider (the nearest SpriteDrag
-/// wins when several overlap) starts the drag, moves follow the pointer keeping the grab offset,
-/// the release ends it and, with releaseAutoBack, tweens it back.
+/// Drags a world sprite by its 2D collider: a press over the collider and not over UI starts the
+/// drag (the nearest SpriteDrag wins when several overlap), moves follow the pointer keeping the
+/// grab offset, and the release ends it and, with releaseAutoBack, tweens it back.
 /// </summary>
 public class SpriteDrag : MonoBehaviour
 {
@@ -59,7 +59,8 @@ public class SpriteDrag : MonoBehaviour
         pointer.z = dragTarget.position.z;
         if (!m_dragging)
         {
-            if (canDrag && Input.GetMouseButtonDown(0) && IsTopmostUnder(pointer))
+            if (canDrag && Input.GetMouseButtonDown(0) && !InputUtil.CheckMouseOnUI()
+                && IsTopmostUnder(pointer))
             {
                 BeginDrag(pointer);
             }
@@ -91,19 +92,18 @@ public class SpriteDrag : MonoBehaviour
         }
     }
 
+    // OverlapPointAll lists the nearest collider first: only the nearest draggable one starts.
     private bool IsTopmostUnder(Vector3 pointer)
     {
-        SpriteDrag top = null;
         foreach (var hit in Physics2D.OverlapPointAll(pointer))
         {
             var drag = hit.GetComponent<SpriteDrag>();
-            if (drag && drag.enabled && drag.canDrag
-                && (top == null || drag.dragTarget.position.z < top.dragTarget.position.z))
+            if (drag && drag.enabled && drag.canDrag)
             {
-                top = drag;
+                return drag == this;
             }
         }
-        return top == this;
+        return false;
     }
 
     private void BeginDrag(Vector3 pointer)

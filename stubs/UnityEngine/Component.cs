@@ -20,6 +20,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_started;
         /// <summary>OnEnable sent and OnDisable not yet.</summary>
         [NonSerialized] internal bool m_enabledState;
+        [NonSerialized] Messages.FrameSet m_frame;
 
         public GameObject gameObject => m_gameObject;
         public Transform transform => m_gameObject.m_transform;
@@ -27,6 +28,7 @@ namespace UnityEngine
         internal override string GetName() => m_gameObject.m_name;
         internal override void SetName(string value) => m_gameObject.m_name = value;
         internal virtual bool IsEnabled => true;
+        internal Messages.FrameSet Frame => m_frame ?? (m_frame = Messages.Frame(GetType()));
 
         /// <summary>Gets Start/Update: alive, enabled, on an active object.</summary>
         internal bool IsRunnable => !m_destroyed && !m_destroying && IsEnabled && m_gameObject.activeInHierarchy;
@@ -151,6 +153,26 @@ namespace UnityEngine
     internal static class Messages
     {
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_cache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+
+        /// <summary>The per-frame messages of a type, looked up once.</summary>
+        internal sealed class FrameSet
+        {
+            public MethodInfo update;
+            public MethodInfo lateUpdate;
+        }
+
+        static readonly Dictionary<Type, FrameSet> s_frame = new Dictionary<Type, FrameSet>();
+
+        internal static FrameSet Frame(Type type)
+        {
+            FrameSet set;
+            if (!s_frame.TryGetValue(type, out set))
+            {
+                set = new FrameSet { update = Find(type, "Update"), lateUpdate = Find(type, "LateUpdate") };
+                s_frame[type] = set;
+            }
+            return set;
+        }
 
         /// <summary>The parameterless method called name, or null.</summary>
         internal static MethodInfo Find(Type type, string name)

@@ -35,18 +35,14 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        internal bool m_done;
         internal bool m_additive;
 
-        public bool isDone => m_done;
-        public float progress => m_done ? 1f : 0f;
+        public bool isDone { get; internal set; }
     }
 
     public sealed class ResourceRequest : AsyncOperation
     {
-        internal Object m_asset;
-
-        public Object asset => m_asset;
+        public Object asset { get; internal set; }
     }
 
     /// <summary>A running coroutine: a stack of iterators (nested IEnumerators) and what the top one waits for.</summary>

@@ -23,7 +23,9 @@ namespace UnityEngine
 
         public bool OverlapPoint(Vector2 point)
         {
-            if (!isActiveAndEnabled)
+            // A collider scaled to nothing has no area.
+            Vector3 scale = transform.lossyScale;
+            if (!isActiveAndEnabled || scale.x == 0f || scale.y == 0f)
             {
                 return false;
             }

@@ -77,7 +77,10 @@ namespace UnityEngine
         internal static void Clear()
         {
             s_store = new Store();
-            File.Delete(FilePath);
+            if (File.Exists(FilePath))
+            {
+                File.Delete(FilePath);
+            }
         }
     }
 }

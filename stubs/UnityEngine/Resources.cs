@@ -46,8 +46,7 @@ namespace UnityEngine
             }
             if (type == typeof(AudioClip))
             {
-                asset = new AudioClip();
-                asset.name = path;
+                asset = AudioClip.StandInPlaceholder(path);
             }
             else if (type == typeof(Sprite))
             {
@@ -65,7 +64,7 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             var request = new ResourceRequest();
-            request.m_asset = Load(path, typeof(T));
+            request.asset = Load(path, typeof(T));
             Host.CompleteNextFrame(request);
             return request;
         }

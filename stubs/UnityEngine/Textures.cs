@@ -30,11 +30,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        internal int m_width;
-        internal int m_height;
-
-        public int width => m_width;
-        public int height => m_height;
+        public int width { get; internal set; }
+        public int height { get; internal set; }
         public TextureWrapMode wrapMode { get; set; }
 
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
@@ -51,8 +48,8 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            m_width = width;
-            m_height = height;
+            this.width = width;
+            this.height = height;
             m_pixels = new byte[width * height * 4];
         }
 
@@ -79,13 +76,13 @@ namespace UnityEngine
         /// <summary>Copies from the screen, which (nothing renders) is black.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
-            int w = System.Math.Min((int)source.width, m_width - destX);
-            int h = System.Math.Min((int)source.height, m_height - destY);
+            int w = System.Math.Min((int)source.width, width - destX);
+            int h = System.Math.Min((int)source.height, height - destY);
             for (int y = System.Math.Max(0, destY); y < destY + h; y++)
             {
                 for (int x = System.Math.Max(0, destX); x < destX + w; x++)
                 {
-                    int i = ((m_height - 1 - y) * m_width + x) * 4;
+                    int i = ((height - 1 - y) * width + x) * 4;
                     m_pixels[i] = m_pixels[i + 1] = m_pixels[i + 2] = 0;
                     m_pixels[i + 3] = 255;
                 }
@@ -100,7 +97,7 @@ namespace UnityEngine
         {
             using (var stream = new MemoryStream())
             {
-                new StbImageWriteSharp.ImageWriter().WriteJpg(m_pixels, m_width, m_height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
+                new StbImageWriteSharp.ImageWriter().WriteJpg(m_pixels, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
                 return stream.ToArray();
             }
         }

@@ -200,6 +200,7 @@ namespace StandIn
             return op;
         }
 
+        /// <summary>Replaces the scene's objects (unless additive), runs the builder in build mode, then wakes what it made.</summary>
         static void DoLoad(string name, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
@@ -213,16 +214,10 @@ namespace StandIn
                 }
                 s_activeScene = name;
             }
-            Build(s_scenes[name], "scene: " + name);
-        }
-
-        /// <summary>Runs a scene builder in build mode, then wakes what it made.</summary>
-        static void Build(Action build, string logLine)
-        {
             s_buildDepth++;
             try
             {
-                build();
+                s_scenes[name]();
             }
             catch (Exception e)
             {
@@ -232,11 +227,7 @@ namespace StandIn
             {
                 s_buildDepth--;
             }
-            Write(logLine);
-            if (s_buildDepth > 0)
-            {
-                return;
-            }
+            Write("scene: " + name);
             GameObject[] built = s_built.ToArray();
             s_built.Clear();
             foreach (GameObject go in built)
@@ -248,7 +239,10 @@ namespace StandIn
             }
         }
 
-        internal static void QueueDestroy(UnityEngine.Object obj, float delay) => s_destroys.Add(new KeyValuePair<UnityEngine.Object, float>(obj, delay > 0f ? Time.time + delay : float.MinValue));
+        internal static void QueueDestroy(UnityEngine.Object obj, float delay)
+        {
+            s_destroys.Add(new KeyValuePair<UnityEngine.Object, float>(obj, delay > 0f ? Time.time + delay : float.MinValue));
+        }
 
         /// <summary>Marks the operation done at the start of the next frame.</summary>
         internal static void CompleteNextFrame(AsyncOperation op) => s_ops.Add(new KeyValuePair<AsyncOperation, int>(op, Time.frameCount + 1));
@@ -271,18 +265,11 @@ namespace StandIn
         {
             Time.Advance(FrameTime);
             Input.BeginFrame();
-            for (int i = 0; i < s_ops.Count; )
+            foreach (KeyValuePair<AsyncOperation, int> op in s_ops)
             {
-                if (s_ops[i].Value <= Time.frameCount)
-                {
-                    s_ops[i].Key.m_done = true;
-                    s_ops.RemoveAt(i);
-                }
-                else
-                {
-                    i++;
-                }
+                op.Key.isDone |= op.Value <= Time.frameCount;
             }
+            s_ops.RemoveAll(op => op.Key.isDone);
             Guard(UnityEngine.EventSystems.EventSystem.StandInTick);
 
             Component[] comps = s_components.ToArray();
@@ -296,9 +283,9 @@ namespace StandIn
             }
             foreach (Component c in comps)
             {
-                if (c.m_started && c.IsRunnable)
+                if (c.m_started && c.Frame.update != null && c.IsRunnable)
                 {
-                    c.SendLifecycle("Update");
+                    Messages.Call(c, c.Frame.update, null);
                 }
             }
             RunInvokes();
@@ -306,9 +293,9 @@ namespace StandIn
             Guard(() => DG.Tweening.TweenEngine.Tick(Time.deltaTime, Time.unscaledDeltaTime));
             foreach (Component c in comps)
             {
-                if (c.m_started && c.IsRunnable)
+                if (c.m_started && c.Frame.lateUpdate != null && c.IsRunnable)
                 {
-                    c.SendLifecycle("LateUpdate");
+                    Messages.Call(c, c.Frame.lateUpdate, null);
                 }
             }
             s_inEndOfFrame = true;
@@ -333,7 +320,7 @@ namespace StandIn
                 KeyValuePair<string, AsyncOperation> load = s_loads[0];
                 s_loads.RemoveAt(0);
                 DoLoad(load.Key, load.Value.m_additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
-                load.Value.m_done = true;
+                load.Value.isDone = true;
             }
         }
 

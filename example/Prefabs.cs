@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Bone2D;
+using StandIn;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// The shared prefabs (loading screen, block layers, popups) and the two characters that survive every load.
+/// </summary>
+public static class Prefabs
+{
+    public static void Register()
+    {
+        Host.RegisterPrefab("Loading", BuildLoading);
+        Host.RegisterPrefab("BlockLayer2", () => BuildBlock(new Color(0, 0, 0, 0)));
+        Host.RegisterPrefab("BlockLayer3", () => BuildBlock(new Color(0, 0, 0, 0.5f)));
+        Host.RegisterPrefab("ConfirmPopUp", BuildConfirm);
+        Host.RegisterPrefab("RateUsPopUp", BuildRateUs);
+    }
+
+    /// <summary>Builds Dordania and Harry unless they already live (a scene started directly gets them too).</summary>
+    public static void EnsureCharacters()
+    {
+        if (CharactorDordania.Instance == null)
+        {
+            Character<CharactorDordania>("CharactorDordania", "Dordania");
+        }
+        if (CharactorHarry.Instance == null)
+        {
+            Character<CharactorHarry>("CharactorHarry", "Harry");
+        }
+    }
+
+    // Custom part slots the editor holds hidden until a part is put on.
+    const string Hidden = "Tshirt ShortL ShortR Short HandWear Mask EarL EarR Neck ArmLeft ArmRight Glass ShoesSlotImgLeft "
+        + "ShoesSlotImgRight FootL FootR FootLSprite FootRSprite Lv2ShoesL Lv2ShoesR NewHair LV2Thirt LV3Tshirt SkirtSpriteMesh "
+        + "SmallLegLeft SmallLegRight PiDai Cloth ClothRight ClothRightSamll ClothLeft ClothLeftSmall Hair flower";
+
+    static T Character<T>(string rootName, string instanceName) where T : CharactorData
+    {
+        var c = Kit.Add<T>(rootName);
+        var inst = Kit.Go(instanceName, c.transform);
+        c.CharactorInstance = inst;
+        inst.AddComponent<Armature>();
+        inst.AddComponent<Animator>();
+        c.material = new Material(rootName);
+        c.TextRoot = Kit.Go("text_root", inst.transform).transform;
+        foreach (string side in new[] { "left", "right", "-left", "-right" })
+        {
+            var bubble = Kit.Sprite(side, c.TextRoot, side.EndsWith("left") ? -3 : 3, 16, 4, 2);
+            Kit.Add<TextMesh>("text", bubble.transform).gameObject.AddComponent<MeshRenderer>();
+            Kit.Sprite("tail", bubble.transform, 0, -1, 0.5f, 0.5f);
+            bubble.gameObject.SetActive(false);
+        }
+        var harry = c as CharactorHarry;
+        if (harry != null)
+        {
+            harry.CDGiftDefault = Kit.Sprite("CDGiftDefault", Kit.Go("gift", inst.transform).transform).transform;
+        }
+        Kit.Slots(c, inst.transform);
+        foreach (string name in Hidden.Split(' '))
+        {
+            FieldInfo f = typeof(T).GetField(name);
+            if (f != null)
+            {
+                ((Transform)f.GetValue(c)).gameObject.SetActive(false);
+            }
+        }
+        Part<SpriteMesh>(c, "ShortDefault", "SkirtSpriteMesh", "HairDefault");
+        Part<SpriteFrame>(c, "ShortLDefault", "ShortRDefault");
+        Part<RenderTexturePainter>(c, "Mask");
+        return c;
+    }
+
+    static void Part<T>(Component c, params string[] fields) where T : Component
+    {
+        foreach (string name in fields)
+        {
+            FieldInfo f = c.GetType().GetField(name);
+            if (f != null)
+            {
+                ((Transform)f.GetValue(c)).gameObject.AddComponent<T>();
+            }
+        }
+    }
+
+    static GameObject BuildLoading()
+    {
+        var canvas = Kit.Add<Canvas>("Loading");
+        canvas.sortingOrder = 100;
+        var rt = (RectTransform)canvas.transform;
+        rt.sizeDelta = new Vector2(Screen.width, Screen.height);
+        rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        var loading = canvas.gameObject.AddComponent<Loading>();
+        loading.background = Kit.Image("bg", rt, 0, 0, Screen.width, Screen.height);
+        return canvas.gameObject;
+    }
+
+    static GameObject BuildBlock(Color color)
+    {
+        var img = Kit.Image("BlockLayer", null, 0, 0, Screen.width, Screen.height);
+        img.color = color;
+        img.gameObject.AddComponent<BlockLayer>();
+        return img.gameObject;
+    }
+
+    static GameObject BuildConfirm()
+    {
+        var root = Kit.Ui("ConfirmPopUp", null, 0, 0, Screen.width, Screen.height);
+        var c = root.gameObject.AddComponent<ConfirmPopUpController>();
+        c.mask = Kit.Image("mask", root, 0, 0, Screen.width, Screen.height);
+        c.mask.color = Color.black;
+        c.container = Kit.Ui("container", root, 0, 0, 600, 400);
+        c.txtInfo = Kit.Text("txtInfo", c.container, 0, 80, 500, 150);
+        Kit.Button("btnYes", c.container, c.OnClickYES, -120, -120, 160, 80);
+        Kit.Button("btnNo", c.container, c.OnClickNO, 120, -120, 160, 80);
+        return root.gameObject;
+    }
+
+    /// <summary>A BasePopUp root of full-screen size with its mask, container and events.</summary>
+    static T Popup<T>(string name, float w = 800, float h = 600) where T : BasePopUp
+    {
+        var root = Kit.Ui(name, null, 0, 0, Screen.width, Screen.height);
+        var p = root.gameObject.AddComponent<T>();
+        p.mask = Kit.Image("mask", root, 0, 0, Screen.width, Screen.height);
+        p.container = Kit.Ui("container", root, 0, 0, w, h);
+        p.onStartEvent = new UnityEvent();
+        p.onShowEvent = new UnityEvent();
+        p.onCloseEvent = new UnityEvent();
+        p.onCloseAnimCompleteEvent = new UnityEvent();
+        p.animDisables = new Graphic[0];
+        return p;
+    }
+
+    /// <summary>The popup's buttons stay unclickable until it has opened.</summary>
+    static GameObject Done(BasePopUp p)
+    {
+        var list = new List<Graphic>();
+        foreach (Button b in p.container.GetComponentsInChildren<Button>(true))
+        {
+            list.Add(b.GetComponent<Graphic>());
+        }
+        p.animDisables = list.ToArray();
+        return p.gameObject;
+    }
+
+    static GameObject BuildRateUs()
+    {
+        var p = Popup<RateUsPopUp>("RateUsPopUp");
+        p.bg = Kit.Image("bg", p.container, 0, 0, 800, 600);
+        p.firstPage = Kit.Ui("firstPage", p.container, 0, 0, 800, 600).gameObject;
+        p.whyPage = Kit.Ui("whyPage", p.container, 0, 0, 800, 600).gameObject;
+        p.whyPage.SetActive(false);
+        p.topTxt = Kit.Image("topTxt", p.firstPage.transform, 0, 200, 600, 80);
+        p.bottomTxt = Kit.Image("bottomTxt", p.firstPage.transform, 0, 100, 600, 80);
+        p.btnRateus = Kit.Button("btnRateus", p.firstPage.transform, p.OnClickRateUs, 0, -50, 300, 90).GetComponent<Image>();
+        p.btnNotNow = Kit.Button("btnNotNow", p.firstPage.transform, p.Close, 0, -180, 300, 90).GetComponent<Image>();
+        Kit.Button("btnWhy", p.firstPage.transform, p.OnclickWhy, 300, -180, 90, 90);
+        p.btnClose = Kit.Button("btnClose", p.container, p.Close, 370, 270, 80, 80).GetComponent<Image>();
+        return Done(p);
+    }
+}
