@@ -21,6 +21,7 @@ public abstract class WorldTest : IDisposable
         Host.Reset();
         typeof(UnlockManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         UnlockManager.currentLv = 1;
+        BlockLayer.blocks.Clear();
     }
 
     public virtual void Dispose()
