@@ -30,7 +30,7 @@ public static class HomePageScene
         m.canvas = canvas.gameObject;
         Kit.Animation(m.canvas, "home_ui_in", 1f);
         var comm = canvas.gameObject.AddComponent<CommUIButtonController>();
-        var sound = Kit.Button("sound", canvas.transform, null, -560, 280);
+        var sound = Kit.Image("sound", canvas.transform, -560, 280).gameObject.AddComponent<Button>();
         sound.onClick.AddPersistentListener(comm.OnAudioChange, sound.transform);
         Kit.Image("off", sound.transform);
         m.sound = sound.gameObject;

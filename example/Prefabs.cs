@@ -19,6 +19,11 @@ public static class Prefabs
         Host.RegisterPrefab("BlockLayer3", () => BuildBlock(new Color(0, 0, 0, 0.5f)));
         Host.RegisterPrefab("ConfirmPopUp", BuildConfirm);
         Host.RegisterPrefab("RateUsPopUp", BuildRateUs);
+        Host.RegisterPrefab("IapPopUp", () => BuildStore(false));
+        Host.RegisterPrefab("MiniIapPopup", () => BuildStore(true));
+        Host.RegisterPrefab("PhotoPopUp", BuildPhoto);
+        Host.RegisterPrefab("PresentPopup", BuildPresent);
+        Host.RegisterPrefab("IconParticle", () => Kit.Add<ParticleSystem>("IconParticle").gameObject);
     }
 
     /// <summary>Builds Dordania and Harry unless they already live (a scene started directly gets them too).</summary>
@@ -161,5 +166,90 @@ public static class Prefabs
         Kit.Button("btnWhy", p.firstPage.transform, p.OnclickWhy, 300, -180, 90, 90);
         p.btnClose = Kit.Button("btnClose", p.container, p.Close, 370, 270, 80, 80).GetComponent<Image>();
         return Done(p);
+    }
+
+    /// <summary>The full store (every product, restore) or the mini store (full version, the shop type's pack, video, store).</summary>
+    static GameObject BuildStore(bool mini)
+    {
+        var p = Popup<IapPopUp>(mini ? "MiniIapPopup" : "IapPopUp", 900, 600);
+        var c = p.container;
+        p.bg = Kit.Image("bg", c, 0, 0, 900, 600);
+        p.btnFullVersion = Kit.Button("btnFullVersion", c, p.OnClickGetFullVersion, 0, 150, 300, 90);
+        Kit.Button("btnClose", c, p.Close, 420, 270, 80, 80);
+        if (!mini)
+        {
+            p.shopType = IapPopUp.IapShopType.All;
+            p.topImg = Kit.Image("topImg", c, 0, 250, 500, 80);
+            p.centerImg = Kit.Image("centerImg", c, 0, 50, 800, 100);
+            p.btnAllLevel = Kit.Button("btnAllLevel", c, p.OnClickGetAllLevel, -200, 0, 300, 90);
+            p.btnAllContent = Kit.Button("btnAllContent", c, p.OnClickGetAllContent, 200, 0, 300, 90);
+            p.btnNoAds = Kit.Button("btnNoAds", c, p.OnClickGetNoAds, -200, -150, 300, 90);
+            p.btnRestore = Kit.Button("btnRestore", c, p.OnClickRestore, 200, -150, 300, 90);
+            return Done(p);
+        }
+        p.shopType = IapPopUp.IapShopType.Full_Decora;
+        p.miniMainShop = Kit.Image("miniMainShop", c, 0, 250, 500, 80);
+        p.miniLvAndDecoa = Kit.Image("miniLvAndDecoa", c, 0, 0, 600, 120);
+        p.miniPartTitle = Kit.Image("miniPartTitle", c, 0, 80, 400, 60);
+        p.levelRoot = Kit.Ui("levelRoot", c, 0, 0, 600, 120).gameObject;
+        p.btnAllLevel = Kit.Button("btnAllLevel", p.levelRoot.transform, p.OnClickGetAllLevel, 0, 0, 300, 90);
+        p.DecoraRoot = Kit.Ui("DecoraRoot", c, 0, 0, 600, 120).gameObject;
+        p.btnAllContent = Kit.Button("btnAllContent", p.DecoraRoot.transform, p.OnClickGetAllContent, 0, 0, 300, 90);
+        p.btnVideo = Kit.Button("btnVideo", c, p.OnClickVideo, -200, -150, 300, 90);
+        Kit.Button("btnStore", c, p.OnClickStore, 200, -150, 300, 90);
+        return Done(p);
+    }
+
+    static GameObject BuildPhoto()
+    {
+        var p = Popup<PhotoPopUp>("PhotoPopUp", 900, 600);
+        var c = p.container;
+        p.pic = Kit.Ui("pic", c, 0, 40, 640, 360).gameObject.AddComponent<RawImage>();
+        p.pic.gameObject.AddComponent<AspectRatioFitter>();
+        // The logo stamped on the photo is a prefab of its own.
+        p.logoPrefab = Kit.Image("PhotoLogo", null, 0, 0, 200, 80).gameObject;
+        Kit.Button("btnClose", c, p.OnClickClose, 420, 270, 80, 80);
+        Kit.Button("btnDown", c, p.OnClickDown, -300, -230, 100, 100);
+        Kit.Button("btnFacebook", c, p.OnClickFB, -100, -230, 100, 100);
+        Kit.Button("btnTwitter", c, p.OnClickTwitter, 100, -230, 100, 100);
+        Kit.Button("btnEmail", c, p.OnClickEmail, 300, -230, 100, 100);
+        return Done(p);
+    }
+
+    static GameObject BuildPresent()
+    {
+        var p = Popup<PresentPopupController>("PresentPopup", 900, 600);
+        var c = p.container;
+        // The boxes' entrance; its end event lets them be picked.
+        var show = AnimationClip.StandInCreate("present_show", 1.5f);
+        show.AddEvent(new AnimationEvent { time = 1.5f, functionName = "OnAnimComplete" });
+        var anim = p.gameObject.AddComponent<Animator>();
+        anim.StandInAddState(show, true);
+        anim.enabled = false;
+        p.bg = Kit.Image("bg", c, 0, 0, 900, 600);
+        p.title = Kit.Image("title", c, 0, 230, 500, 100);
+        p.box1 = Box(p, "box1", -250);
+        p.box2 = Box(p, "box2", 0);
+        p.box3 = Box(p, "box3", 250);
+        p.reward = Kit.Image("reward", c, 0, 0, 200, 200);
+        p.reward.color = new Color(1, 1, 1, 0);
+        p.reward.raycastTarget = false;
+        p.paticle = Kit.Particle("paticle", c);
+        p.datas = new[]
+        {
+            new PresentPopupController.Data { lv = "Level1", id = "lv1_pajamas3", img = "pajamas3" },
+            new PresentPopupController.Data { lv = "Level1", id = "lv1_slipper3", img = "slipper3" },
+            new PresentPopupController.Data { lv = "Level1", id = "lv1_hairband3", img = "hairband3" },
+        };
+        return Done(p);
+    }
+
+    static Image Box(PresentPopupController p, string name, float x)
+    {
+        var img = Kit.Image(name, p.container, x, -40, 200, 200);
+        var b = img.gameObject.AddComponent<Button>();
+        b.interactable = false;
+        b.onClick.AddPersistentListener(p.OnClickBox, img);
+        return img;
     }
 }

@@ -270,8 +270,6 @@ namespace StandIn
                 op.Key.isDone |= op.Value <= Time.frameCount;
             }
             s_ops.RemoveAll(op => op.Key.isDone);
-            Guard(UnityEngine.EventSystems.EventSystem.StandInTick);
-
             Component[] comps = s_components.ToArray();
             foreach (Component c in comps)
             {
@@ -281,6 +279,8 @@ namespace StandIn
                     c.SendLifecycle("Start");
                 }
             }
+            // Input is handled in the EventSystem's Update: after the pending Starts, as in Unity.
+            Guard(UnityEngine.EventSystems.EventSystem.StandInTick);
             foreach (Component c in comps)
             {
                 if (c.m_started && c.Frame.update != null && c.IsRunnable)
@@ -288,9 +288,10 @@ namespace StandIn
                     Messages.Call(c, c.Frame.update, null);
                 }
             }
+            // DOTween ticks in its own component's Update: before coroutines resume, as in Unity.
+            Guard(() => DG.Tweening.TweenEngine.Tick(Time.deltaTime, Time.unscaledDeltaTime));
             RunInvokes();
             Coroutine.Tick(false);
-            Guard(() => DG.Tweening.TweenEngine.Tick(Time.deltaTime, Time.unscaledDeltaTime));
             foreach (Component c in comps)
             {
                 if (c.m_started && c.Frame.lateUpdate != null && c.IsRunnable)
