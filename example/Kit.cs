@@ -157,4 +157,14 @@ public static class Kit
             }
         }
     }
+
+    /// <summary>A BasePopUp root as the editor holds it: full-screen mask and the container that animates.</summary>
+    public static T Popup<T>(string name, float w = 800, float h = 600) where T : BasePopUp
+    {
+        var root = Ui(name, null, 0, 0, Screen.width, Screen.height);
+        var p = root.gameObject.AddComponent<T>();
+        p.mask = Image("mask", root, 0, 0, Screen.width, Screen.height);
+        p.container = Ui("container", root, 0, 0, w, h);
+        return p;
+    }
 }

@@ -166,25 +166,10 @@ public static class Level3Scene
         Kit.Image("complete", tool.transform, 40, -30, 40, 40).gameObject.SetActive(false);
     }
 
-    /// <summary>A BasePopUp root: full-screen mask, container, events; its buttons wait for the open animation.</summary>
-    static T Popup<T>(string name) where T : BasePopUp
-    {
-        var root = Kit.Ui(name, null, 0, 0, Screen.width, Screen.height);
-        var p = root.gameObject.AddComponent<T>();
-        p.mask = Kit.Image("mask", root, 0, 0, Screen.width, Screen.height);
-        p.mask.color = Color.black;
-        p.container = Kit.Ui("container", root, 0, 0, 800, 500);
-        p.onStartEvent = new UnityEvent();
-        p.onShowEvent = new UnityEvent();
-        p.onCloseEvent = new UnityEvent();
-        p.onCloseAnimCompleteEvent = new UnityEvent();
-        return p;
-    }
-
     // Each choice's button hands over its own object, whose name the view looks for.
     static GameObject Choices<T>(string name, string[] items, System.Func<T, UnityAction<GameObject>> handler) where T : BasePopUp
     {
-        var p = Popup<T>(name);
+        var p = Kit.Popup<T>(name, 800, 500);
         var list = new List<Graphic>();
         UnityAction<GameObject> onClick = handler(p);
         for (int i = 0; i < items.Length; i++)
@@ -199,7 +184,7 @@ public static class Level3Scene
 
     static GameObject BuildCornPopup()
     {
-        var p = Popup<CornBoxPopup>("CornCupPopUp");
+        var p = Kit.Popup<CornBoxPopup>("CornCupPopUp", 800, 500);
         var list = new List<Graphic>();
         p.content1 = Kit.Ui("content1", p.container, 0, 60, 700, 200);
         for (int i = 1; i <= 3; i++)

@@ -125,21 +125,6 @@ public static class Prefabs
         return root.gameObject;
     }
 
-    /// <summary>A BasePopUp root of full-screen size with its mask, container and events.</summary>
-    static T Popup<T>(string name, float w = 800, float h = 600) where T : BasePopUp
-    {
-        var root = Kit.Ui(name, null, 0, 0, Screen.width, Screen.height);
-        var p = root.gameObject.AddComponent<T>();
-        p.mask = Kit.Image("mask", root, 0, 0, Screen.width, Screen.height);
-        p.container = Kit.Ui("container", root, 0, 0, w, h);
-        p.onStartEvent = new UnityEvent();
-        p.onShowEvent = new UnityEvent();
-        p.onCloseEvent = new UnityEvent();
-        p.onCloseAnimCompleteEvent = new UnityEvent();
-        p.animDisables = new Graphic[0];
-        return p;
-    }
-
     /// <summary>The popup's buttons stay unclickable until it has opened.</summary>
     static GameObject Done(BasePopUp p)
     {
@@ -154,7 +139,7 @@ public static class Prefabs
 
     static GameObject BuildRateUs()
     {
-        var p = Popup<RateUsPopUp>("RateUsPopUp");
+        var p = Kit.Popup<RateUsPopUp>("RateUsPopUp");
         p.bg = Kit.Image("bg", p.container, 0, 0, 800, 600);
         p.firstPage = Kit.Ui("firstPage", p.container, 0, 0, 800, 600).gameObject;
         p.whyPage = Kit.Ui("whyPage", p.container, 0, 0, 800, 600).gameObject;
@@ -171,7 +156,7 @@ public static class Prefabs
     /// <summary>The full store (every product, restore) or the mini store (full version, the shop type's pack, video, store).</summary>
     static GameObject BuildStore(bool mini)
     {
-        var p = Popup<IapPopUp>(mini ? "MiniIapPopup" : "IapPopUp", 900, 600);
+        var p = Kit.Popup<IapPopUp>(mini ? "MiniIapPopup" : "IapPopUp", 900, 600);
         var c = p.container;
         p.bg = Kit.Image("bg", c, 0, 0, 900, 600);
         p.btnFullVersion = Kit.Button("btnFullVersion", c, p.OnClickGetFullVersion, 0, 150, 300, 90);
@@ -202,7 +187,7 @@ public static class Prefabs
 
     static GameObject BuildPhoto()
     {
-        var p = Popup<PhotoPopUp>("PhotoPopUp", 900, 600);
+        var p = Kit.Popup<PhotoPopUp>("PhotoPopUp", 900, 600);
         var c = p.container;
         p.pic = Kit.Ui("pic", c, 0, 40, 640, 360).gameObject.AddComponent<RawImage>();
         p.pic.gameObject.AddComponent<AspectRatioFitter>();
@@ -218,7 +203,7 @@ public static class Prefabs
 
     static GameObject BuildPresent()
     {
-        var p = Popup<PresentPopupController>("PresentPopup", 900, 600);
+        var p = Kit.Popup<PresentPopupController>("PresentPopup", 900, 600);
         var c = p.container;
         // The boxes' entrance; its end event lets them be picked.
         var show = AnimationClip.StandInCreate("present_show", 1.5f);

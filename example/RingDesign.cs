@@ -258,22 +258,6 @@ public static class RingDesignScene
         return rt;
     }
 
-    /// <summary>A BasePopUp root of full-screen size with its mask, container and events.</summary>
-    static T Popup<T>(string name, float w, float h) where T : BasePopUp
-    {
-        var root = Kit.Ui(name, null, 0, 0, Screen.width, Screen.height);
-        var p = root.gameObject.AddComponent<T>();
-        p.mask = Kit.Image("mask", root, 0, 0, Screen.width, Screen.height);
-        p.container = Kit.Ui("container", root, 0, 0, w, h);
-        p.preLoadTextures = new BasePageManager.Asset[0];
-        p.animDisables = new Graphic[0];
-        p.onStartEvent = new UnityEvent();
-        p.onShowEvent = new UnityEvent();
-        p.onCloseEvent = new UnityEvent();
-        p.onCloseAnimCompleteEvent = new UnityEvent();
-        return p;
-    }
-
     static GameObject BuildSceneLock()
     {
         var root = Kit.Ui("ScenLocked", null, 0, 0, Screen.width, Screen.height);
@@ -286,7 +270,7 @@ public static class RingDesignScene
     /// <summary>The storyboard: its preloader shows entry 0 (the background) on bg.</summary>
     static GameObject BuildStoryBoard()
     {
-        var p = Popup<StoryBoardPopup>("StoryBoardPopup", 1000, 600);
+        var p = Kit.Popup<StoryBoardPopup>("StoryBoardPopup", 1000, 600);
         p.bg = Kit.Ui("bg", p.container, 0, 0, 1000, 600).gameObject.AddComponent<RawImage>();
         p.txtInfo = Kit.Text("txtInfo", p.container, 0, -250, 900, 80);
         var preload = p.gameObject.AddComponent<PreLoadResourcesManager>();
@@ -296,7 +280,7 @@ public static class RingDesignScene
 
     static GameObject BuildCheckList()
     {
-        var p = Popup<CheckListPopup>("RingDesignCheckListPopup", 600, 700);
+        var p = Kit.Popup<CheckListPopup>("RingDesignCheckListPopup", 600, 700);
         p.bg = Kit.Image("bg", p.container, 0, 0, 600, 700);
         var steps = new Image[5];
         for (int i = 0; i < 5; i++)

@@ -1,14 +1,10 @@
-using UnityEngine;
-
 /// <summary>
 /// The restaurant level (Level6): holds the view and UI controllers and starts Harry's intro once
 /// the loading screen is gone.
 /// </summary>
-public class Level6PageManager : GamePageManager
+public class Level6PageManager : LevelPageManager
 {
     public static Level6PageManager Instance;
-
-    public ParticleSystem SmallStarParticle;
 
     public Level6UIController uiController;
     public Level6ViewController viewController;
@@ -16,13 +12,6 @@ public class Level6PageManager : GamePageManager
     private void Awake()
     {
         Instance = this;
-    }
-
-    public void PlayParticle(Vector3 pos)
-    {
-        SmallStarParticle.transform.localPosition = pos;
-        SmallStarParticle.Play();
-        AudioManager.Instance.PlaySoundEffect("Sounds/UI/congratulations");
     }
 
     protected override void OnLoadingRemoved()
