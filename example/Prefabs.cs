@@ -77,6 +77,7 @@ public static class Prefabs
         Part<SpriteMesh>(c, "ShortDefault", "SkirtSpriteMesh", "HairDefault");
         Part<SpriteFrame>(c, "ShortLDefault", "ShortRDefault");
         Part<RenderTexturePainter>(c, "Mask");
+        Part<PaintCompleteChecker>(c, "Mask");
         return c;
     }
 

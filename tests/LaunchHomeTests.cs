@@ -7,11 +7,6 @@ using Xunit;
 // J1-J4: the launch page and the home page.
 public class LaunchHomeTests : WorldTest
 {
-    public LaunchHomeTests()
-    {
-        BlockLayer.blocks.Clear();
-    }
-
     public override void Dispose()
     {
         UnlockManager.full_version = "full_version";

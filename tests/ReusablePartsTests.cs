@@ -10,8 +10,6 @@ public abstract class PartsTest : WorldTest
 {
     protected PartsTest()
     {
-        // A new process starts with no block layers queued.
-        BlockLayer.blocks.Clear();
         Prefabs.Register();
     }
 

@@ -13,7 +13,6 @@ public class RingDesignTests : WorldTest
 
     public RingDesignTests()
     {
-        BlockLayer.blocks.Clear();
         Program.Register();
     }
 

@@ -13,7 +13,6 @@ public class StorePopupTests : WorldTest
 
     public StorePopupTests()
     {
-        BlockLayer.blocks.Clear();
         Prefabs.Register();
         Host.RegisterScene("Stage", () => Kit.Stage());
         Host.RegisterScene("MapPage", () => Kit.Stage());

@@ -11,8 +11,6 @@ public class StoryMapTests : WorldTest
 {
     public StoryMapTests()
     {
-        // A new process starts with no block layers queued.
-        BlockLayer.blocks.Clear();
         Prefabs.Register();
         StoryPageScene.Register();
         MapPageScene.Register();
