@@ -91,10 +91,11 @@ public static class Level1Scene
         Items(ui.content2, "jeans", badge, new UnityAction<int>[] { view.OnChangeShort });
 
         // The mask brush appears above Dordania when a mask is chosen; dragging it over her face paints the mask.
+        // Closing the mask menu ticks step 6 (OnClickMask hands the close button OnCompleteTool6).
         RectTransform maskTool = Anchor(Kit.Image("MaskTool", uiRoot, 205, -300, 100, 100), 0.5f, 0);
         Kit.Image("Image", maskTool, 0, 0, 80, 80);
         maskTool.gameObject.AddComponent<UGUIDrag>().dragTarget = maskTool;
-        maskTool.gameObject.AddComponent<ScribbleTool>().onComplete.AddPersistentListener(ui.OnCompleteTool6);
+        maskTool.gameObject.AddComponent<ScribbleTool>();
         ui.MaskTool = maskTool;
 
         // The question panel: the list (q1 unlocks q2, q2 unlocks q3) and the two answer pages.

@@ -163,8 +163,10 @@ public class Level1Tests : WorldTest
         Tap(Tool("Mask"), 2.5f);
         Tap(Ui.content5.Find("mask1"), 1);
         PaintMask();
-        Host.Run(3.5f);
+        Assert.True(Dordania.Mask.GetComponent<PaintCompleteChecker>().Progress >= 0.9f);
+        Tap(Ui.secondMenu.Find("CloseBtn"), 3.5f);
         Assert.True(Page.STEP_6);
+        Assert.Single(Host.Log, l => l == "audio play: Tools/lv.1/tool6");
         Assert.Equal(-70, Ui.btnDone.anchoredPosition.x, 1);
 
         Tap(Ui.btnDone, 6);

@@ -97,6 +97,19 @@ public class Level3Tests : WorldTest
         return Opened<CornBoxPopup>();
     }
 
+    // Every required step as a player takes it, with the default picks, until the complete button is in.
+    void UseTools()
+    {
+        OpenCornPopup().btnComplete.GetComponent<UITouchScale>().onTouchClick.Invoke();
+        Wait(() => One<CornBoxPopup>() == null, 5);
+        Drag("Tool2", "cup_1");
+        foreach (int step in new[] { 4, 6, 5 })
+        {
+            m_ui.firstMenu.Find("Tool" + step).GetComponent<Button>().onClick.Invoke();
+        }
+        Wait(() => Mathf.Abs(m_ui.complete.anchoredPosition.x + 70) < 0.01f, 8);
+    }
+
     bool Ticked(int step)
     {
         return m_ui.firstMenu.Find("Tool" + step + "/complete").gameObject.activeSelf;
@@ -171,7 +184,7 @@ public class Level3Tests : WorldTest
         Assert.Equal("lv3_shy", State(CharactorHarry.Instance));
         Assert.False(m_view.movieRoot.gameObject.activeSelf);
 
-        Assert.False(m_page.STEP_6);
+        Assert.Equal(80, m_ui.complete.anchoredPosition.x, 2);
         m_ui.firstMenu.Find("Tool6").GetComponent<Button>().onClick.Invoke();
         Host.Run(1);
         Assert.True(Ticked(6));
@@ -251,6 +264,7 @@ public class Level3Tests : WorldTest
         UnlockManager.currentLv = 5;
         PlayerPrefs.SetInt("CurrentLv", 5);
         Seat("movie2");
+        UseTools();
         m_ui.complete.GetComponent<Button>().onClick.Invoke();
         Wait(() => Host.Log.Contains("scene: MapPage"), 70);
         Assert.Equal(5, UnlockManager.currentLv);

@@ -153,6 +153,7 @@ public class Level4Tests : WorldTest
         {
             OpenTool(tool);
             CloseTool(tool);
+            Assert.Equal(tool == 5, Ui.complete.anchoredPosition.x < 0);
         }
         PlayDiscAndCloseBox();
         Tap(View.BtnComPlete);

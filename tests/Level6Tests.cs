@@ -42,6 +42,7 @@ public class Level6Tests : WorldTest
         {
             Decorate(tool, 2);
             Assert.True(Ui.firstMenu.Find("Tool" + tool + "/complete").gameObject.activeSelf);
+            Assert.Equal(tool == 6, Ui.complete.anchoredPosition.x < 0);
         }
         Level6ViewController view = Level6PageManager.Instance.viewController;
         Assert.Equal("Level6/light/light_2.png", File(view.light));
