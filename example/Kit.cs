@@ -90,6 +90,11 @@ public static class Kit
     /// <summary>A button whose handler takes a fixed argument set in the editor.</summary>
     public static Button Button<T>(string name, Transform parent, UnityAction<T> handler, T argument, float x = 0, float y = 0, float w = 100, float h = 100)
     {
+        // A bare null with int positions binds here and takes x as the argument: no handler needs (UnityAction)null.
+        if (handler == null)
+        {
+            throw new ArgumentNullException("handler", "a button without a handler: pass (UnityAction)null");
+        }
         var b = Image(name, parent, x, y, w, h).gameObject.AddComponent<Button>();
         b.onClick.AddPersistentListener(handler, argument);
         return b;

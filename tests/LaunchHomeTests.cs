@@ -95,13 +95,13 @@ public class LaunchHomeTests : WorldTest
         Home();
         Host.Step();
         Assert.Contains("ad module: dailycare1.0_home (ads off)", Host.Log);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
     public void TappingPlayBoomsAndLoadsStoryThroughTheLoadingScreen()
     {
         HomeAfterIntro();
-        Host.RegisterScene("StoryPage", () => { });
         GameObject play = GameObject.Find("playbutton");
         Host.Tap(Screen(play));
         Host.Run(0.1f);
@@ -112,6 +112,7 @@ public class LaunchHomeTests : WorldTest
         Assert.NotNull(Loading.current);
         Host.Run(1.5f);
         Assert.Contains("scene: StoryPage", Host.Log);
+        Assert.Single(Object.FindObjectsOfType<StoryPageManager>());
         Assert.Empty(Host.Errors);
     }
 
@@ -204,8 +205,9 @@ public class LaunchHomeTests : WorldTest
         Click("/Canvas/ConfirmPopUp(Clone)/container/btnNo");
         Host.Run(2);
 
-        Host.RegisterScene("StoryPage", () => { });
-        Loading.Create("StoryPage", 5f);
+        Host.Tap(Screen(GameObject.Find("playbutton")));
+        Host.Run(1f);
+        Assert.NotNull(Loading.current);
         Host.PressKey(KeyCode.Escape);
         Host.Step();
         Assert.Null(ConfirmPopUpController.instance);
@@ -222,5 +224,6 @@ public class LaunchHomeTests : WorldTest
         Host.Run(4f);
         Host.Step();
         Assert.False(GameObject.Find("/Canvas/sound").transform.Find("off").gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
     }
 }

@@ -126,6 +126,7 @@ public class StorePopupTests : WorldTest
         Assert.True(Unlocks.GetUnlockFullVersion() && PluginManager.Instance.IsAdRemovedByIAP);
         Assert.Equal((1, 1), (m_content, m_level));
         Assert.Equal(0, PlayerPrefs.GetInt("all_content"));
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -158,6 +159,7 @@ public class StorePopupTests : WorldTest
         Assert.True(store == null);
         PluginManager.Instance.StandInSimulatePurchase("all_content");
         Assert.False(Unlocks.GetUnlockAllContent());
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

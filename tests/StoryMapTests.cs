@@ -11,10 +11,7 @@ public class StoryMapTests : WorldTest
 {
     public StoryMapTests()
     {
-        Prefabs.Register();
-        StoryPageScene.Register();
-        MapPageScene.Register();
-        Host.RegisterScene("HomePage", () => Kit.Go("Home"));
+        Program.Register();
     }
 
     static void Progress(int currentLv, params string[] played)
@@ -90,12 +87,13 @@ public class StoryMapTests : WorldTest
         Host.LoadScene("StoryPage");
         Host.Run(12);
         Assert.Equal(-90, ((RectTransform)GameObject.Find("btnSkip").transform).anchoredPosition.x, 3);
+        Assert.True(Host.RunUntil(() => Host.Log.Contains("anim: Dordania: dordania_sad_walk"), 25));
 
         Click("btnSkip");
         Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: MapPage"), 1));
         Host.Run(1);
 
-        Assert.DoesNotContain("audio play: Story/comic 1-2", Host.Log);
+        Assert.DoesNotContain("audio play: Dordania/story - comic", Host.Log);
         AssertDordaniaOnMap();
         Assert.Empty(Host.Errors);
     }
@@ -125,14 +123,13 @@ public class StoryMapTests : WorldTest
     [Fact]
     public void Map_TapUnlockedStageLoadsItsLevel()
     {
-        Host.RegisterScene("Level1", () => Kit.Go("Level1Root"));
         MapPageViewController view = LoadMap();
 
         TapStage(view, 0);
         Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: Level1"), 4));
 
         AssertInOrder("audio play: Sounds/Tools/paper_open", "anim: 16: 16", "audio play: 2 - Map/map - lv.1", "scene: Level1");
-        Assert.NotNull(GameObject.Find("Level1Root"));
+        Assert.True(DordaniaRoomPageManager.Instance != null);
         Assert.Equal(CharactorDordania.Instance.transform, CharactorDordania.Instance.CharactorInstance.transform.parent);
         Assert.Empty(Host.Errors);
     }
@@ -168,6 +165,11 @@ public class StoryMapTests : WorldTest
 
         Click("btnLike");
         Assert.Contains("url: https://www.facebook.com/dorlavik", Host.Log);
+        Click("btnStore");
+        Host.Run(2);
+        IapPopUp store = Assert.Single(UnityEngine.Object.FindObjectsOfType<IapPopUp>());
+        Assert.Equal(IapPopUp.IapShopType.All, store.shopType);
+        Assert.True(store.btnFullVersion.GetComponent<Graphic>().raycastTarget);
         Click("btnRate");
         Host.Run(0.1f);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<RateUsPopUp>());
@@ -191,6 +193,7 @@ public class StoryMapTests : WorldTest
         Assert.Equal(lines, Host.Log.Count);
         Assert.Empty(BlockLayer.blocks);
         Assert.True(view.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -219,6 +222,7 @@ public class StoryMapTests : WorldTest
 
         Assert.Equal(expected, Host.Log.Contains("particle: particle"));
         Assert.Equal(expected, Host.Log.Contains("audio play: Sounds/UI/congratulations"));
+        Assert.Empty(Host.Errors);
     }
 
     [Theory]
@@ -233,6 +237,7 @@ public class StoryMapTests : WorldTest
         LoadMap();
 
         Assert.Equal(expected ? 1 : 0, UnityEngine.Object.FindObjectsOfType<RateUsPopUp>().Length);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
@@ -243,6 +248,7 @@ public class StoryMapTests : WorldTest
 
         Assert.Single(UnityEngine.Object.FindObjectsOfType<RateUsPopUp>());
         Assert.False(UnlockManager.instance.IsLastLevel);
+        Assert.Empty(Host.Errors);
     }
 
     [Theory]
