@@ -172,4 +172,23 @@ public static class Kit
         p.container = Ui("container", root, 0, 0, w, h);
         return p;
     }
+
+    /// <summary>
+    /// The levels' common buttons on a CommUIButtonController, behind the level's own UI: camera, home, map (or the
+    /// level's own map handler), sound (with its off child) and store.
+    /// </summary>
+    public static CommUIButtonController CommButtons(Transform canvas, UnityAction onMap = null)
+    {
+        RectTransform bar = Ui("CommUI", canvas, 0, 0, 0, 0);
+        bar.SetAsFirstSibling();
+        var comm = bar.gameObject.AddComponent<CommUIButtonController>();
+        Button("btnHome", bar, comm.OnClickHomeButton, -580, 300, 80, 80);
+        Button("btnMap", bar, onMap ?? comm.OnClickMapButton, -490, 300, 80, 80);
+        Button("btnCamera", bar, comm.OnClickCameraButton, 400, 300, 80, 80);
+        Button("btnStore", bar, comm.OnClickStore, 490, 300, 80, 80);
+        var sound = Image("btnSound", bar, 580, 300, 80, 80).gameObject.AddComponent<UnityEngine.UI.Button>();
+        sound.onClick.AddPersistentListener(comm.OnAudioChange, sound.transform);
+        Image("off", sound.transform).gameObject.SetActive(false);
+        return comm;
+    }
 }

@@ -115,6 +115,7 @@ public static class Level1Scene
         Question(list, "q3", -150, true).onClickEvent.AddPersistentListener(ui.OnClickQuestion3);
 
         ui.btnDone = Anchor(Kit.Button("btnDone", uiRoot, page.OnClickComplete, 80, -250, 120, 120), 1, 0.5f);
+        Kit.CommButtons(canvas.transform);
     }
 
     static UnityArmatureComponent Friend<T>(string name, Transform view, float x, string breath, params object[] lines) where T : Component

@@ -87,6 +87,7 @@ public static class Level3Scene
         view.bgMusicTerible = Resources.Load<AudioClip>("Music/lv3_terror");
 
         BuildUi(canvas.transform, page, view);
+        Kit.CommButtons(canvas.transform, view.OnClickMapButton);
     }
 
     static Transform Box(string name, Transform v, float x)

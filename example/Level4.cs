@@ -39,6 +39,7 @@ public static class Level4Scene
 
         page.uiController = BuildMenus(canvas.transform, view);
         view.BtnComPlete = Edge(Kit.Button("BtnComPlete", canvas.transform, view.OnClickCompete).transform, 1, 113, -250);
+        Kit.CommButtons(canvas.transform);
     }
 
     /// <summary>The disc "CD/diy" as SetGift finds it: colour, shading, the sticker container and the painter.</summary>

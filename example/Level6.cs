@@ -81,6 +81,7 @@ public static class Level6Scene
         Button complete = Kit.Button("complete", canvas.transform, view.OnClickComplete, 97, -260, 120, 120);
         ui.complete = (RectTransform)complete.transform;
         ui.complete.anchorMin = ui.complete.anchorMax = new Vector2(1, 0.5f);
+        Kit.CommButtons(canvas.transform);
     }
 
     /// <summary>A menu panel anchored on the screen's left edge, waiting at x.</summary>

@@ -306,4 +306,21 @@ public class StorePopupTests : WorldTest
         Assert.True(confirm == null);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void LevelCameraButtonOpensThePhotoAndMapButtonAsksFirst()
+    {
+        Program.Register();
+        Host.LoadScene("Level4");
+        Host.Run(1);
+        GameObject.Find("btnCamera").GetComponent<Button>().onClick.Invoke();
+        Host.Run(2);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<PhotoPopUp>());
+        GameObject.Find("btnMap").GetComponent<Button>().onClick.Invoke();
+        Host.Run(2);
+        ConfirmPopUpController.instance.OnClickYES();
+        Host.Run(3);
+        Assert.Contains("scene: MapPage", Host.Log);
+        Assert.Empty(Host.Errors);
+    }
 }
