@@ -11,43 +11,28 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return TweenEngine.To(target, duration, () => from = target.position, e => target.position = Lerp(from, endValue, e));
+            return To(target, duration, () => target.position, v => target.position = v, endValue);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return TweenEngine.To(target, duration, () => from = target.localPosition, e => target.localPosition = Lerp(from, endValue, e));
+            return To(target, duration, () => target.localPosition, v => target.localPosition = v, endValue);
         }
 
         // The other axes are left as they are at each step.
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.localPosition.x, e =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = Lerp(from, endValue, e);
-                target.localPosition = p;
-            });
+            return To(target, duration, () => target.localPosition.x, x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z), endValue);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.localPosition.y, e =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = Lerp(from, endValue, e);
-                target.localPosition = p;
-            });
+            return To(target, duration, () => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return TweenEngine.To(target, duration, () => from = target.localScale, e => target.localScale = Lerp(from, endValue, e));
+            return To(target, duration, () => target.localScale, v => target.localScale = v, endValue);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -75,62 +60,34 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
-            Vector2 from = Vector2.zero;
-            return TweenEngine.To(target, duration, () => from = target.anchoredPosition, e =>
-                target.anchoredPosition = new Vector2(Lerp(from.x, endValue.x, e), Lerp(from.y, endValue.y, e)));
+            return To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue);
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.anchoredPosition.x, e =>
-            {
-                Vector2 p = target.anchoredPosition;
-                p.x = Lerp(from, endValue, e);
-                target.anchoredPosition = p;
-            });
+            return To(target, duration, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue);
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.anchoredPosition.y, e =>
-            {
-                Vector2 p = target.anchoredPosition;
-                p.y = Lerp(from, endValue, e);
-                target.anchoredPosition = p;
-            });
+            return To(target, duration, () => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), endValue);
         }
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
         {
-            Vector2 from = Vector2.zero;
-            return TweenEngine.To(target, duration, () => from = target.sizeDelta, e =>
-                target.sizeDelta = new Vector2(Lerp(from.x, endValue.x, e), Lerp(from.y, endValue.y, e)));
+            return To(target, duration, () => target.sizeDelta, v => target.sizeDelta = v, endValue);
         }
 
         // Graphic, SpriteRenderer
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.color.a, e =>
-            {
-                Color c = target.color;
-                c.a = Lerp(from, endValue, e);
-                target.color = c;
-            });
+            return To(target, duration, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.color.a, e =>
-            {
-                Color c = target.color;
-                c.a = Lerp(from, endValue, e);
-                target.color = c;
-            });
+            return To(target, duration, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue);
         }
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
@@ -144,16 +101,25 @@ namespace DG.Tweening
 
         public static Tweener DOHorizontalNormalizedPos(this ScrollRect target, float endValue, float duration)
         {
-            float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.horizontalNormalizedPosition,
-                e => target.horizontalNormalizedPosition = Lerp(from, endValue, e));
+            return To(target, duration, () => target.horizontalNormalizedPosition, v => target.horizontalNormalizedPosition = v, endValue);
         }
 
         public static Tweener DOVerticalNormalizedPos(this ScrollRect target, float endValue, float duration)
         {
+            return To(target, duration, () => target.verticalNormalizedPosition, v => target.verticalNormalizedPosition = v, endValue);
+        }
+
+        // A value tweened from what it is when the tween starts (after its delay) to endValue.
+        static Tweener To(UnityEngine.Object target, float duration, Func<float> get, Action<float> set, float endValue)
+        {
             float from = 0f;
-            return TweenEngine.To(target, duration, () => from = target.verticalNormalizedPosition,
-                e => target.verticalNormalizedPosition = Lerp(from, endValue, e));
+            return TweenEngine.To(target, duration, () => from = get(), e => set(Lerp(from, endValue, e)));
+        }
+
+        static Tweener To(UnityEngine.Object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 endValue)
+        {
+            Vector3 from = Vector3.zero;
+            return TweenEngine.To(target, duration, () => from = get(), e => set(Lerp(from, endValue, e)));
         }
 
         // Kills the tweens whose target is this component (a sequence has no target, so it is untouched).
