@@ -98,6 +98,70 @@ public class StoryMapTests : WorldTest
         Assert.Empty(Host.Errors);
     }
 
+    // Issue 14: each page change leaves the last page's block dead in BlockLayer's queue.
+    [Fact]
+    public void Route_HomeStorySkipMapThenLevel1DressesThroughLoadingScreens()
+    {
+        Host.LoadScene("HomePage");
+        Host.Run(6);
+        Host.Tap(Camera.main.WorldToScreenPoint(GameObject.Find("playbutton").transform.position));
+        Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: StoryPage"), 4));
+        Host.Run(12);
+        Click("btnSkip");
+        Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: MapPage"), 2));
+        Host.Run(2);
+        Click("btnMenu");
+        Host.Run(0.5f);
+        Click("btnMenu");
+        Host.Run(0.5f);
+        Assert.True(MapPageManager.Instance.uiController.menu.GetChild(0).gameObject.activeSelf);
+
+        TapStage(MapPageManager.Instance.viewController, 0);
+        Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: Level1"), 4));
+        Host.Run(8);
+        DordaniaRoomUIController ui = DordaniaRoomPageManager.Instance.uiController;
+        Host.Tap(ui.firstMenu.Find("Night").position);
+        Host.Run(4.5f);
+        Host.Tap(ui.conten1.Find("pajamas2").position);
+        Host.Run(0.3f);
+
+        Assert.True(CharactorDordania.Instance.Tshirt.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Route_MapToLevel6PlaysItsFirstStep()
+    {
+        Progress(6);
+        TapStage(LoadMap(), 5);
+        Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: Level6"), 4));
+        Level6UIController ui = Level6PageManager.Instance.uiController;
+        Assert.True(Host.RunUntil(() => ui.firstMenu.anchoredPosition.x > 89, 15));
+
+        Host.Tap(ui.firstMenu.Find("Tool1").position);
+        Host.Run(2.6f);
+        Host.Tap(ui.secondMenuContenRoot.Find("toolContent1/item2").position);
+        Host.Run(0.1f);
+
+        Assert.Equal("Level6/light/light_2.png", Level6PageManager.Instance.viewController.light.sprite.texture.name);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void Story_SkipJustBeforeTheWalkInKeepsDordania()
+    {
+        Host.LoadScene("StoryPage");
+        Assert.True(Host.RunUntil(() => Host.Log.FindAll(l => l == "audio play: Sounds/Tools/RopeSwing").Count == 5, 40));
+        Host.Run(1.8f);
+        Click("btnSkip");
+        Assert.True(Host.RunUntil(() => Host.Log.Contains("scene: MapPage"), 2));
+        Host.Run(1);
+
+        Assert.DoesNotContain("anim: Dordania: dordania_sad_walk", Host.Log);
+        AssertDordaniaOnMap();
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void Map_StateFollowsProgress()
     {
