@@ -367,6 +367,11 @@ public class CharactorData : MonoBehaviour
 				{
 					fix += currentLine;
 				}
+				// A page's chunks are its lines: a line break follows each but the page's third.
+				if (currentNum < 3)
+				{
+					fix += "\n";
+				}
 				// After every third chunk, the accumulated fix text is emitted as one page and the
 				// counters restart.
 				if (currentNum == 3)

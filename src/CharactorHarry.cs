@@ -87,11 +87,10 @@ public class CharactorHarry : CharactorData {
 
     public void ResetAll()
     {
-        // The check counts children of CDGiftDefault, but the destroyed child is index 1 of its
-        // parent, where SetGift attaches the new gift.
-        if (CDGiftDefault.childCount>1)
+        // The gift is index 1 of CDGiftDefault's parent, where SetGift attaches it.
+        if (CDGiftDefault.parent.childCount>1)
         {
-            DestroyObject(CDGiftDefault.parent.GetChild(1));
+            DestroyObject(CDGiftDefault.parent.GetChild(1).gameObject);
         }
         // Clears every customised slot back to the default look; slots with no default object are
         // reset by clearing their sprite to null.

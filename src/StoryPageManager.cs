@@ -169,7 +169,9 @@ public class StoryPageManager : GamePageManager
     }
     public void OnClickSkip()
     {
-		// Skipping saves the character and loads the map just as the end of the intro does.
+		// Skipping stops the intro, then saves the character and loads the map just as the end of
+		// the intro does.
+		ShowSkip();
 		CharactorDordania.Instance.SaveChractor();
 		Loading.Create("MapPage");
 		

@@ -66,6 +66,8 @@ public class CharacterTests : WorldTest
         Assert.Equal(new Vector3(1.39f, -2.62f, -6f), gift.localPosition);
         h.ResetAll();
         Assert.True(!On(h.PiDai) && On(h.PiDaiDefault));
+        Host.Step();
+        Assert.True(!gift && h.CDGiftDefault.parent.childCount == 1);
         Assert.Empty(Host.Errors);
     }
 
@@ -73,14 +75,15 @@ public class CharacterTests : WorldTest
     public void LongLineIsCutAtSpacesThreeLinesAPageEachTimedByItsLength()
     {
         CharactorDordania d = Chars();
-        // 71 characters in 7.1 s: chunks of up to 18 cut back at spaces, three to a page (45 + 26 characters).
+        // 71 characters in 7.1 s: chunks of up to 18 cut back at spaces are the lines, three to a page
+        // (45 + 26 characters and their line breaks, 0.1 s each).
         d.ShowText("One two three four five six seven eight nine ten eleven twelve thirteen", 7.1f);
         TextMesh text = d.TextRoot.Find("left/text").GetComponent<TextMesh>();
-        Host.Run(4.4f);
-        Assert.Equal("One two three four five six seven eight nine ", text.text);
+        Host.Run(4.6f);
+        Assert.Equal("One two three\n four five six\n seven eight nine ", text.text);
         Host.Run(0.2f);
-        Assert.Equal("ten eleven twelve thirteen", text.text);
-        Host.Run(2.4f);
+        Assert.Equal("ten eleven twelve \nthirteen", text.text);
+        Host.Run(2.5f);
         Assert.True(On(text.transform.parent));
         Host.Run(0.2f);
         Assert.False(On(text.transform.parent));
