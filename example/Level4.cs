@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Scene Level4: Harry designs a CD. The disc (colour, shading, stickers, pen painter) with its drop zones, the box
+/// Scene Level4: Harry designs a CD. The disc (colour, shading, stickers, pen painter) with its drop zones and the pen, the box
 /// with its sticker and covers, the projector with the on/off buttons, and the two-level tool menu.
 /// </summary>
 public static class Level4Scene
@@ -42,7 +42,7 @@ public static class Level4Scene
         Kit.CommButtons(canvas.transform);
     }
 
-    /// <summary>The disc "CD/diy" as SetGift finds it: colour, shading, the sticker container and the painter.</summary>
+    /// <summary>The disc "CD/diy" as SetGift finds it: colour, shading, the sticker container and the painter; the pen beside it.</summary>
     static void BuildDisc(CDDesignViewController view)
     {
         view.cdRoot = Kit.Go("CD", view.transform).transform;
@@ -57,6 +57,11 @@ public static class Level4Scene
         template.gameObject.SetActive(false);
         view.painter = Kit.Add<RenderTexturePainter>("painter", view.cdRotate);
         view.painter.size = new Vector2(4, 4);
+        view.painter.gameObject.AddComponent<PaintCompleteChecker>().size = new Vector2(4, 4);
+        // The pen beside the disc strokes its painter.
+        var pen = Kit.Sprite("pen", view.transform, -4, -2, 1, 1, true);
+        pen.gameObject.AddComponent<SpriteDrag>();
+        pen.gameObject.AddComponent<SpriteScribbleTool>().painters = new[] { view.painter };
         // Stickers stay only over the disc (zhuangshi2) and off its hole (zhuangshi1).
         Kit.Go("zhuangshi2", view.cdRoot).AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
         Kit.Go("zhuangshi1", view.cdRoot).AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);

@@ -49,13 +49,18 @@ public class Level4Tests : WorldTest
     {
         PickItem(3, n);
         Transform sticker = View.stickContainer.GetChild(View.stickContainer.childCount - 1);
-        Host.PointerDown(OnScreen(sticker.position));
+        Drag(sticker.position, to);
+        return sticker;
+    }
+
+    static void Drag(Vector3 from, Vector3 to)
+    {
+        Host.PointerDown(OnScreen(from));
         Host.Step();
         Host.PointerMove(OnScreen(to));
         Host.Step();
         Host.PointerUp(OnScreen(to));
         Host.Run(0.2f);
-        return sticker;
     }
 
     /// <summary>Complete: the disc onto the projector, played, stopped and boxed, the cover closed.</summary>
@@ -140,6 +145,18 @@ public class Level4Tests : WorldTest
         Transform onHole = DragNewSticker(3, centre);
         Assert.True(kept != null && onHole == null);
         Assert.Equal(-1.12f, kept.position.x, 2);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void PenPaintsTheDiscInTheChosenColour()
+    {
+        StartLevel();
+        OpenTool(5);
+        PickItem(5, 2);
+        Drag(View.transform.Find("pen").position, View.cdRoot.position + new Vector3(0.75f, 0.75f, 0));
+        Assert.True(View.painter.GetComponent<PaintCompleteChecker>().Progress > 0 && View.painter.Mask.Share > 0);
+        Assert.Equal("Level4/pen_color_2.png", View.painter.sourceTexture.name);
         Assert.Empty(Host.Errors);
     }
 

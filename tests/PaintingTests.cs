@@ -115,6 +115,31 @@ public class PaintingTests : PartsTest
     }
 
     [Fact]
+    public void MoveCleanFadesEachTargetAndCompletesOnceAllAreGone()
+    {
+        MoveCleanSpriteTool tool = null;
+        Load(() =>
+        {
+            var img = Kit.Image("Cloth", Kit.Stage().transform);
+            tool = img.gameObject.AddComponent<MoveCleanSpriteTool>();
+            img.gameObject.AddComponent<UGUIDrag>();
+            tool.touchNum = 2;
+            tool.targetSprite = new[] { Kit.Sprite("Stain1", null, 2, 0), Kit.Sprite("Stain2", null, 4, 0) };
+            tool.targetCollider = Array.ConvertAll(tool.targetSprite, s => (Collider)s.gameObject.AddComponent<BoxCollider>());
+        });
+        int done = 0;
+        tool.OnCompleteEvent.AddListener(() => done++);
+        Drag(X(640), X(784), X(700), X(784), X(928));
+        Assert.Equal(new[] { 0f, 0.5f }, Array.ConvertAll(tool.targetSprite, s => s.color.a));
+        Assert.Equal(0, done);
+
+        Host.Run(0.4f);
+        Drag(X(640), X(784), X(928), X(850), X(928));
+        Assert.Equal(1, done);
+        Assert.Equal(0, tool.targetSprite[1].color.a);
+    }
+
+    [Fact]
     public void MoveCleanToolDragsOnceAVideoUnlocksIt()
     {
         MoveCleanSpriteTool tool = null;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types and math: vectors, Quaternion, Color, Rect, Bounds, Mathf, Random, LayerMask.
+// Stand-in for Unity's value types and math: vectors, Quaternion, Color, Rect, Bounds, Ray, Mathf, Random, LayerMask.
 using System;
 using System.Globalization;
 
@@ -339,6 +339,29 @@ namespace UnityEngine
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 
+        // Whether the ray meets the box; a ray starting inside does.
+        public bool IntersectRay(Ray ray)
+        {
+            float t0 = 0f, t1 = float.PositiveInfinity;
+            float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
+            float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-9f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float ta = (lo[i] - o[i]) / d[i], tb = (hi[i] - o[i]) / d[i];
+                t0 = Math.Max(t0, Math.Min(ta, tb));
+                t1 = Math.Min(t1, Math.Max(ta, tb));
+            }
+            return t0 <= t1;
+        }
+
         internal static Bounds FromPoints(Vector3[] points)
         {
             Vector3 lo = points[0], hi = points[0];
@@ -348,6 +371,18 @@ namespace UnityEngine
                 hi = Vector3.Max(hi, p);
             }
             return new Bounds((lo + hi) * 0.5f, hi - lo);
+        }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
         }
     }
 

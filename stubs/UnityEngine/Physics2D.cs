@@ -4,11 +4,32 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // 3D collider: only held in fields by the scripts.
+    // 3D collider: held in fields; bounds is the world box around its shape.
     public class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
+
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3[] corners = new Vector3[8];
+                for (int i = 0; i < 8; i++)
+                {
+                    corners[i] = transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f)));
+                }
+                return Bounds.FromPoints(corners);
+            }
+        }
     }
 
     public class Collider2D : Behaviour

@@ -171,5 +171,12 @@ namespace UnityEngine
             Vector3 c = transform.position;
             float ppu = PixelsPerUnit;
             return new Vector3((position.x - Screen.width / 2f) / ppu + c.x, (position.y - Screen.height / 2f) / ppu + c.y, c.z + position.z);
-        }    }
+        }
+
+        // Orthographic: from the screen point on the camera's plane, straight ahead.
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0)), Vector3.forward);
+        }
+    }
 }
