@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Base of every page. On Start: dead blocks leave BlockLayer's queue, Init, then PreLoadComplete;
+/// Base of every page. On Start: Init, then PreLoadComplete;
 /// then the loading screen, if one is up, is taken down and OnLoadingRemoved runs once it is gone (at once when there is none).
 /// Subclasses declare their own Awake, so nothing here relies on one.
 /// </summary>
@@ -47,9 +46,6 @@ public class BasePageManager : MonoBehaviour
 
     protected virtual void Start()
     {
-        // Blocks that the left scene took with it leave the queue, so that they don't stand in
-        // for this page's own.
-        BlockLayer.blocks = new Queue<BlockLayer>(BlockLayer.blocks.Where(block => block != null));
         Init();
         PreLoadComplete();
         if (Loading.current != null)

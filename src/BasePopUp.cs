@@ -27,6 +27,8 @@ public class BasePopUp : MonoBehaviour {
 
     public Dictionary<string, Sprite> loadedSprite = new Dictionary<string, Sprite>();
     public Dictionary<string, Texture2D> loadedTexture2D = new Dictionary<string, Texture2D>();
+    // Loaded from Resources: project assets, unloaded on destroy rather than destroyed.
+    private List<Object> m_resourceAssets = new List<Object>();
 
     public enum AnimType
     {
@@ -149,6 +151,7 @@ public class BasePopUp : MonoBehaviour {
                         if (rr.isDone)
                         {
                             loadedTexture2D[asset.path] = rr.asset as Texture2D;
+                            m_resourceAssets.Add(rr.asset);
                         }
                     }
                     break;
@@ -160,11 +163,12 @@ public class BasePopUp : MonoBehaviour {
                         if (rr.isDone)
                         {
                             loadedSprite[asset.path] = rr.asset as Sprite;
+                            m_resourceAssets.Add(rr.asset);
                         }
                     }
                     break;
-                // Each sprite is keyed as path + "/" + sprite name. The first sprite's texture is
-                // stored under the bare path, which also marks the folder as loaded.
+                // Each sprite is keyed as path + "/" + sprite name. The first sprite's texture (null
+                // when there is none) is stored under the bare path, which also marks the folder as loaded.
                 case BasePageManager.AssetType.Sprites:
                     if (!loadedTexture2D.ContainsKey(asset.path))
                     {
@@ -172,8 +176,10 @@ public class BasePopUp : MonoBehaviour {
                         for (int i = 0; i < sprites.Length; i++)
                         {
                             loadedSprite[asset.path + "/" + sprites[i].name] = sprites[i];
+                            m_resourceAssets.Add(sprites[i]);
+                            m_resourceAssets.Add(sprites[i].texture);
                         }
-                        loadedTexture2D[asset.path] = sprites[0].texture;
+                        loadedTexture2D[asset.path] = sprites.Length > 0 ? sprites[0].texture : null;
                     }
 					break;
 			}
@@ -389,7 +395,10 @@ public class BasePopUp : MonoBehaviour {
 			{
 				Texture2D tex = www.textureNonReadable;
 				tex.wrapMode = TextureWrapMode.Repeat;
-				sr.texture = tex;
+				if (sr)
+				{
+					sr.texture = tex;
+				}
 				tex.name = url;
 				if (callBack != null)
 				{
@@ -497,22 +506,28 @@ public class BasePopUp : MonoBehaviour {
 
 	/// <summary>
 	/// Destroys every cached texture, but only sprites whose rect spans their whole texture.
-	/// Sprites cut from a larger sheet are left alone.
+	/// Sprites cut from a larger sheet are left alone. Assets from Resources are unloaded instead.
 	/// </summary>
 	protected virtual void OnDestroy()
 	{
 		foreach (var item in loadedSprite.Values) {
-			if (item != null && item.textureRect.width == item.texture.width && item.textureRect.height == item.texture.height) {
+			if (item != null && !m_resourceAssets.Contains (item) && item.textureRect.width == item.texture.width && item.textureRect.height == item.texture.height) {
 				DestroyImmediate (item);
 			}
 		}
 		foreach (var item in loadedTexture2D.Values) {
-			if (item != null) {
+			if (item != null && !m_resourceAssets.Contains (item)) {
 				DestroyImmediate (item);
+			}
+		}
+		foreach (var item in m_resourceAssets) {
+			if (item != null) {
+				Resources.UnloadAsset (item);
 			}
 		}
 		loadedSprite.Clear ();
 		loadedTexture2D.Clear ();
+		m_resourceAssets.Clear ();
 
         Messenger.RemoveListener("event_unlock_content", OnUnlockContents);
         Messenger.RemoveListener("event_unlock_level", OnUnlockLevels);

@@ -15,6 +15,8 @@ public class BaseView : MonoBehaviour
     /// </summary>
     public Dictionary<string, Sprite> loadedSprite = new Dictionary<string, Sprite>();
     public Dictionary<string, Texture2D> loadedTexture2D = new Dictionary<string, Texture2D>();
+    // Loaded from Resources: project assets, unloaded on destroy rather than destroyed.
+    List<UnityEngine.Object> m_resourceAssets = new List<UnityEngine.Object>();
     int m_loadIndex;
     int m_loadTotal;
     bool m_IsPreLoaded;
@@ -56,6 +58,7 @@ public class BaseView : MonoBehaviour
                         if (rr.isDone)
                         {
                             loadedTexture2D[asset.path] = rr.asset as Texture2D;
+                            m_resourceAssets.Add(rr.asset);
                         }
                     }
                     break;
@@ -67,6 +70,7 @@ public class BaseView : MonoBehaviour
                         if (rr.isDone)
                         {
                             loadedSprite[asset.path] = rr.asset as Sprite;
+                            m_resourceAssets.Add(rr.asset);
                         }
                     }
                     break;
@@ -81,8 +85,11 @@ public class BaseView : MonoBehaviour
                             // Example: path "ui/icons" holding a sprite named "star" is stored as
                             // "ui/icons/star".
                             loadedSprite[asset.path + "/" + sprites[i].name] = sprites[i];
+                            m_resourceAssets.Add(sprites[i]);
+                            m_resourceAssets.Add(sprites[i].texture);
                         }
-                        loadedTexture2D[asset.path] = sprites[0].texture;
+                        // A path with no sprites is stored as null, as a missing Texture2D is.
+                        loadedTexture2D[asset.path] = sprites.Length > 0 ? sprites[0].texture : null;
                     }
                     break;
             }
@@ -174,7 +181,7 @@ public class BaseView : MonoBehaviour
     {
         foreach (var a in loadedSprite.Values)
         {
-            if (a != null)
+            if (a != null && !m_resourceAssets.Contains(a))
             {
                 // Only sprites covering their whole texture are destroyed here. Sub-sprites cut
                 // from an atlas are freed with the atlas texture in the next loop.
@@ -186,13 +193,21 @@ public class BaseView : MonoBehaviour
         }
         foreach (var tex in loadedTexture2D.Values)
         {
-            if (tex != null)
+            if (tex != null && !m_resourceAssets.Contains(tex))
             {
                 DestroyImmediate(tex);
             }
         }
+        foreach (var a in m_resourceAssets)
+        {
+            if (a != null)
+            {
+                Resources.UnloadAsset(a);
+            }
+        }
         loadedSprite.Clear();
         loadedTexture2D.Clear();
+        m_resourceAssets.Clear();
     }
     #endregion
     #region 资源加载
@@ -215,8 +230,10 @@ public class BaseView : MonoBehaviour
         else
         {
             print(www.error);
+            www.Dispose();
             yield break;
         }
+        www.Dispose();
         if (texture != null)
         {
             if (sr)
@@ -263,8 +280,10 @@ public class BaseView : MonoBehaviour
         else
         {
             print(www.error);
+            www.Dispose();
             yield break;
         }
+        www.Dispose();
         if (texture != null)
         {
             texture.wrapMode = TextureWrapMode.Clamp;
@@ -299,8 +318,10 @@ public class BaseView : MonoBehaviour
         else
         {
             print(www.error);
+            www.Dispose();
             yield break;
         }
+        www.Dispose();
         if (texture != null)
         {
             texture.wrapMode = TextureWrapMode.Clamp;

@@ -24,6 +24,10 @@ public class BlockLayer : MonoBehaviour
 
 	public static void Remove (float delay = 0)
 	{
+		// Blocks already destroyed (by a scene load or elsewhere) leave the queue first.
+		while (blocks.Count > 0 && blocks.Peek () == null) {
+			blocks.Dequeue ();
+		}
 		if (blocks.Count > 0) {
 			BlockLayer block = blocks.Dequeue ();
 			// With a delay, the block is destroyed later, but it leaves the queue right away.

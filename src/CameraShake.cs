@@ -26,9 +26,9 @@ public class CameraShake : MonoBehaviour
             originRotation.y + UnityEngine.Random.Range(-m_shake_intensity, m_shake_intensity) * .2f,
             originRotation.z + UnityEngine.Random.Range(-m_shake_intensity, m_shake_intensity) * .2f,
             originRotation.w + UnityEngine.Random.Range(-m_shake_intensity, m_shake_intensity) * .2f);
-            // Decay is applied once per frame, so its speed depends on frame rate. Shaking
-            // continues until StopShake is called.
-            m_shake_intensity -= m_shake_decay;
+            // Decay is applied once per frame, so its speed depends on frame rate, and stops at
+            // zero. Shaking continues until StopShake is called.
+            m_shake_intensity = Mathf.Max(0, m_shake_intensity - m_shake_decay);
         }
     }
     public void Shake()

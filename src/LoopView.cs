@@ -197,7 +197,10 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         Content.DOKill();
         Content.DOLocalMoveX(0, 1.5f).SetEase(Ease.OutBack).OnComplete(() =>
         {
-            Tips.gameObject.SetActive(true);
+            if (Tips != null)
+            {
+                Tips.gameObject.SetActive(true);
+            }
             EnableItem(true);
         });
     }

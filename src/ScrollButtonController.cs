@@ -41,16 +41,17 @@ public class ScrollButtonController : MonoBehaviour {
             }
             else if (direction == Direction.TopBtn)
             {
-                if (scrollRect.verticalNormalizedPosition > 0)
+                // Vertical position 1 is the top.
+                if (scrollRect.verticalNormalizedPosition < 1)
                 {
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - 0.1f, 0.4f);
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + 0.1f, 0.4f);
                 }
             }
             else if (direction == Direction.DownBtn)
             {
-                if (scrollRect.verticalNormalizedPosition < 1)
+                if (scrollRect.verticalNormalizedPosition > 0)
                 {
-                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition + 0.1f, 0.4f);
+                    scrollRect.DOVerticalNormalizedPos(scrollRect.verticalNormalizedPosition - 0.1f, 0.4f);
                 }
             }
         }

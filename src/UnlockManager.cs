@@ -83,6 +83,7 @@ public class UnlockManager
         PlayerPrefs.DeleteKey(Level4);
         PlayerPrefs.DeleteKey(Level5);
         PlayerPrefs.DeleteKey(Level6);
+        PlayerPrefs.Save();
     }
 
     /// <summary>

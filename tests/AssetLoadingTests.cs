@@ -56,7 +56,8 @@ public class AssetLoadingTests : PartsTest
         {
             view = Kit.Add<ViewProbe>("View");
             view.preLoadTextures = new[] { A("Preload/bg", Kind.Texture2D, true), A("Preload/bg", Kind.Sprite, true),
-                A("Preload/Icons", Kind.Sprites, true), A(Book, Kind.Texture2D), A(Board, Kind.Sprite), A(Missing, Kind.Sprite) };
+                A("Preload/Icons", Kind.Sprites, true), A(Book, Kind.Texture2D), A(Board, Kind.Sprite), A(Missing, Kind.Sprite),
+                A("Preload/None", Kind.Sprites, true) };
         });
         int done = 0;
         view.OnPreloaded += () => done++;
@@ -65,7 +66,7 @@ public class AssetLoadingTests : PartsTest
         Assert.Equal(0, done);
         Host.Run(0.5f);
         Assert.Equal(1, done);
-        Assert.Equal(new[] { Board, "Preload/Icons", "Preload/bg", Book }, Keys(view.loadedTexture2D));
+        Assert.Equal(new[] { Board, "Preload/Icons", "Preload/None", "Preload/bg", Book }, Keys(view.loadedTexture2D));
         Assert.Equal(new[] { Board, "Preload/Icons/icon_1", "Preload/Icons/icon_2", "Preload/bg" }, Keys(view.loadedSprite));
         Texture2D book = view.loadedTexture2D[Book];
         Assert.Equal(TextureWrapMode.Repeat, book.wrapMode);
@@ -75,6 +76,12 @@ public class AssetLoadingTests : PartsTest
         view.StartPreLoad();
         Host.Run(0.5f);
         Assert.Same(book, view.loadedTexture2D[Book]);
+
+        // Destroyed, the view frees its own textures and leaves the Resources assets to Resources.
+        Texture2D bg = view.loadedTexture2D["Preload/bg"];
+        UnityEngine.Object.Destroy(view.gameObject);
+        Host.Step();
+        Assert.True(book == null && bg != null);
     }
 
     [Fact]
@@ -119,7 +126,8 @@ public class AssetLoadingTests : PartsTest
             p.mask = Kit.Image("mask", root, 0, 0, 1280, 720);
             p.container = Kit.Ui("container", root, 0, 0, 800, 600);
             p.animDisables = new Graphic[0];
-            p.preLoadTextures = new[] { A("Preload/bg", Kind.Sprite, true), A(Book, Kind.Texture2D), A(Missing, Kind.Sprite) };
+            p.preLoadTextures = new[] { A("Preload/bg", Kind.Sprite, true), A(Book, Kind.Texture2D), A(Missing, Kind.Sprite),
+                A("Preload/None", Kind.Sprites, true) };
             Kit.Image("icon", p.container);
             return root.gameObject;
         });
@@ -133,7 +141,7 @@ public class AssetLoadingTests : PartsTest
         Host.Run(2.5f);
         Assert.Equal(new[] { 1, 1 }, new[] { started, shown });
         Assert.Equal(new[] { "Preload/bg" }, Keys(popup.loadedSprite));
-        Assert.Equal(new[] { Book }, Keys(popup.loadedTexture2D));
+        Assert.Equal(new[] { "Preload/None", Book }, Keys(popup.loadedTexture2D));
         Assert.Equal(1, Missed());
 
         var icon = popup.container.Find("icon").GetComponent<Image>();
@@ -151,5 +159,10 @@ public class AssetLoadingTests : PartsTest
         Assert.Equal(TextureWrapMode.Repeat, got[2].wrapMode);
         Assert.Equal(Book, got[2].name);
         Assert.Null(got[3]);
+
+        Sprite bg = popup.loadedSprite["Preload/bg"];
+        popup.Close();
+        Host.Run(2);
+        Assert.True(popup == null && bg != null);
     }
 }

@@ -18,6 +18,7 @@ public class EffectsTests : PartsTest
             Kit.Stage();
             shake = GameObject.Find("Main Camera").AddComponent<CameraShake>();
             shake.shake_intensity = 0.3f;
+            shake.shake_decay = 0.01f;
             var go = Kit.Go("Pane");
             go.AddComponent<MeshFilter>();
             go.AddComponent<MeshRenderer>();
@@ -40,6 +41,9 @@ public class EffectsTests : PartsTest
         }
         Assert.False(collider.enabled);
         Assert.NotEqual(rest, mesh.vertices);
+        // The shake fades out and stays still.
+        Host.Run(3);
+        Assert.Equal(origin, shake.transform.position);
         shake.StopShake();
         Assert.Equal(origin, shake.transform.position);
         Assert.Equal(Quaternion.identity, shake.transform.rotation);

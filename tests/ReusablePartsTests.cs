@@ -97,6 +97,16 @@ public class ReusablePartsTests : PartsTest
         Assert.True(shown[1] == null);
         Host.Tap(X(640));
         Assert.Equal(2, tools);
+
+        // A block destroyed elsewhere leaves the queue: the next Remove takes the live one.
+        BlockLayer.Show();
+        UnityEngine.Object.Destroy(BlockLayer.blocks.Peek().gameObject);
+        Host.Step();
+        BlockLayer.Show();
+        BlockLayer.Remove(0.5f);
+        Host.Run(0.6f);
+        Host.Tap(X(640));
+        Assert.Equal(3, tools);
     }
 
     [Fact]
@@ -143,19 +153,19 @@ public class ReusablePartsTests : PartsTest
         {
             var canvas = Kit.Stage();
             scroll = Kit.Ui("Scroll", canvas.transform, 0, 0, 400, 100).gameObject.AddComponent<ScrollRect>();
-            scroll.content = Kit.Ui("Content", scroll.transform, 500, 0, 1400, 100);
-            for (int i = 0; i < 2; i++)
+            scroll.content = Kit.Ui("Content", scroll.transform, 500, 0, 1400, 1000);
+            for (int i = 0; i < 4; i++)
             {
                 var b = Kit.Image("Btn" + i, canvas.transform, -450 + i * 300, -250).gameObject.AddComponent<Button>().gameObject.AddComponent<ScrollButtonController>();
                 b.scrollRect = scroll;
                 b.direction = (ScrollButtonController.Direction)i;
             }
         });
-        Action<int, float> press = (i, h) =>
+        Action<int, float> press = (i, v) =>
         {
             Host.Tap(new Vector2(190 + i * 300, 110));
             Host.Run(0.5f);
-            Assert.Equal(h, scroll.horizontalNormalizedPosition, 3);
+            Assert.Equal(v, i < 2 ? scroll.horizontalNormalizedPosition : scroll.verticalNormalizedPosition, 3);
         };
         press(0, 0);
         press(1, 0.1f);
@@ -163,13 +173,18 @@ public class ReusablePartsTests : PartsTest
         press(0, 0.1f);
         scroll.horizontalNormalizedPosition = 1;
         press(1, 1);
-        Assert.Equal(5, Count("audio play: UI/button_common"));
+        // Vertical 1 is the top: the top button goes up to it, the down button away.
+        scroll.verticalNormalizedPosition = 0.9f;
+        press(2, 1);
+        press(2, 1);
+        press(3, 0.9f);
+        Assert.Equal(8, Count("audio play: UI/button_common"));
     }
 
     [Fact]
     public void LoopViewDragsWrapsAndGlidesToATappedItem()
     {
-        LoopView loop = null;
+        LoopView loop = null, bare = null;
         var items = new List<Transform>();
         Load(() =>
         {
@@ -186,8 +201,16 @@ public class ReusablePartsTests : PartsTest
                 icon.onClickEvent.AddListener(() => loop.OnClickPositionCheck(icon.transform));
                 items.Add(icon.transform);
             }
+            // A second row without tips.
+            bare = Kit.Ui("Bare", loop.transform, 0, -300).gameObject.AddComponent<LoopView>();
+            bare.Content = Kit.Ui("Content", bare.transform);
+            for (int i = 0; i < 3; i++)
+            {
+                Kit.Image("item" + i, bare.Content, i * 110, 0).gameObject.AddComponent<ToolIconButton>();
+            }
         });
         Assert.True(Host.RunUntil(() => loop.Tips.activeSelf, 5));
+        Assert.True(bare.Content.GetChild(0).GetComponent<ToolIconButton>().enabled);
 
         Drag(X(1000), X(985), X(905), X(825));
         Assert.False(loop.Tips.activeSelf);

@@ -13,6 +13,8 @@ namespace UnityEngine
         [NonSerialized] internal string m_name = "";
         [NonSerialized] internal bool m_destroyed;
         [NonSerialized] internal bool m_destroying;
+        /// <summary>Loaded from Resources: a project asset, which Destroy refuses.</summary>
+        [NonSerialized] internal bool m_asset;
 
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() => m_name;
@@ -33,7 +35,7 @@ namespace UnityEngine
         /// <summary>Destroys at the end of the frame in which delay has passed.</summary>
         public static void Destroy(Object obj, float t)
         {
-            if (!IsNull(obj))
+            if (!IsNull(obj) && !RefusedAsset(obj, false))
             {
                 Host.QueueDestroy(obj, t);
             }
@@ -41,8 +43,26 @@ namespace UnityEngine
 
         /// <summary>Unity's old name for Destroy.</summary>
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-        public static void DestroyImmediate(Object obj) => DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyNow(obj);
+        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
+
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            if (!RefusedAsset(obj, allowDestroyingAssets))
+            {
+                DestroyNow(obj);
+            }
+        }
+
+        /// <summary>As Unity: an asset is destroyed only by DestroyImmediate(asset, true); else an error.</summary>
+        static bool RefusedAsset(Object obj, bool allowDestroyingAssets)
+        {
+            if (IsNull(obj) || !obj.m_asset || allowDestroyingAssets)
+            {
+                return false;
+            }
+            Host.EngineError("Destroying assets is not permitted to avoid data loss (" + obj.name + ").");
+            return true;
+        }
 
         public static void DontDestroyOnLoad(Object target)
         {

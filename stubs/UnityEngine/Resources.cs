@@ -56,7 +56,7 @@ namespace UnityEngine
             {
                 asset = LoadTexture(path);
             }
-            s_cache[key] = asset;
+            s_cache[key] = Flag(asset);
             return asset;
         }
 
@@ -87,7 +87,7 @@ namespace UnityEngine
             foreach (string file in files)
             {
                 Texture2D tex = file == null ? null : Texture2D.FromFile(file);
-                Object asset = typeof(T) == typeof(Sprite) ? ToSprite(tex) : tex;
+                Object asset = Flag<Object>(typeof(T) == typeof(Sprite) ? ToSprite(Flag(tex)) : tex);
                 if (asset is T)
                 {
                     result.Add((T)asset);
@@ -115,7 +115,28 @@ namespace UnityEngine
         static Texture2D LoadTexture(string path)
         {
             string file = Find(path);
-            return file == null ? null : Texture2D.FromFile(file);
+            return file == null ? null : Flag(Texture2D.FromFile(file));
+        }
+
+        static T Flag<T>(T asset) where T : Object
+        {
+            if (asset is not null)
+            {
+                asset.m_asset = true;
+            }
+            return asset;
+        }
+
+        /// <summary>Frees a loaded asset: the next Load reads it anew.</summary>
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string key in new List<string>(s_cache.Keys))
+            {
+                if (ReferenceEquals(s_cache[key], assetToUnload))
+                {
+                    s_cache.Remove(key);
+                }
+            }
         }
 
         static Sprite ToSprite(Texture2D tex)
