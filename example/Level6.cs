@@ -34,6 +34,7 @@ public static class Level6Scene
         view.chairR = Kit.Sprite("chairR", v, 3, -1.6f, 3, 4);
         view.chairL.transform.localScale = view.chairR.transform.localScale = Vector3.one * 0.5f;
         view.candleU = Kit.Sprite("candle", v, -0.8f, -0.3f, 0.5f, 1);
+        view.candD = Kit.Sprite("candleD", v, -0.8f, -0.8f, 0.5f, 0.3f);
         view.huashu = Kit.Sprite("bouquet", v, 0.8f, -0.3f, 1, 1.2f);
         // Harry walks in from the spot the intro parks him at for the decorating.
         view.harry = Kit.Go("harry", v).transform;

@@ -123,8 +123,8 @@ public class CDDesignViewController : BaseView  {
         {
             SpriteDrag drager = current.GetComponent<SpriteDrag>();
             // While dragging, a sticker is valid only over a collider named "zhuangshi2" and not
-            // over one named "zhuangshi1"; outside that area its scale is nudged every frame as
-            // feedback.
+            // over one named "zhuangshi1"; outside that area its scale wobbles around 1 every frame
+            // as feedback.
             current.GetComponent<SpriteDrag>().OnDragAction += (SpriteDrag drag) =>
             {
                 // 获取当前落子的层级
@@ -148,12 +148,12 @@ public class CDDesignViewController : BaseView  {
                 if (check == null || !canSticker || isUnStickAreas)
                 {
                     float scale = Mathf.Sin(Time.frameCount) * 0.1f;
-                    drager.transform.localScale += new Vector3(scale, scale, 1);
+                    drager.transform.localScale = new Vector3(1 + scale, 1 + scale, 1);
                 }
                 else
                 {
-                    // This resets the template, not the dragged clone.
-                    stick.transform.localScale = Vector3.one * 0.6f;
+                    // Back in the area, the dragged sticker returns to the scale it was added with.
+                    drager.transform.localScale = Vector3.one;
                 }
             };
 
@@ -188,9 +188,14 @@ public class CDDesignViewController : BaseView  {
 
         
 
-        // The sprite is assigned in the callback through the field current, so a second sticker
-        // click before the texture loads makes both loads fill the newer clone.
-        StartCoroutine(LoadTexture(textureName, loadStickTextureCallback));
+        // The sprite is assigned in the callback through the field current, so each load points
+        // current back at its own clone first; a second click before the texture loads fills each.
+        GameObject clone = current;
+        StartCoroutine(LoadTexture(textureName, (Texture2D texture) =>
+        {
+            current = clone;
+            loadStickTextureCallback(texture);
+        }));
     }
 
     public void loadStickTextureCallback(Texture2D texture)

@@ -477,8 +477,10 @@ public class CharactorData : MonoBehaviour
 		else
 		{
 			print(www.error);
+			www.Dispose();
 			yield break;
 		}
+		www.Dispose();
 		// The texture is named after its relative path and clamped before it is handed on.
 		if (texture)
 		{

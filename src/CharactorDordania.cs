@@ -127,13 +127,19 @@ public class CharactorDordania : CharactorData
     }
 
     /// <summary>
-    /// Only the worn short pieces are hidden; the default short pieces keep their current state.
+    /// The worn short pieces and the skirt are hidden, skirt mode ends and the default short pieces
+    /// show again.
     /// </summary>
     public override void ResetShort()
     {
         ShortR.gameObject.SetActive(false);
         ShortL.gameObject.SetActive(false);
         Short.gameObject.SetActive(false);
+        SkirtSpriteMesh.gameObject.SetActive(false);
+        IsSkirtShow = false;
+        ShortLDefault.gameObject.SetActive(true);
+        ShortRDefault.gameObject.SetActive(true);
+        ShortDefault.gameObject.SetActive(true);
     }
 
     /// <summary>

@@ -87,10 +87,12 @@ public class CharactorHarry : CharactorData {
 
     public void ResetAll()
     {
-        // The gift is index 1 of CDGiftDefault's parent, where SetGift attaches it.
+        // The gift is index 1 of CDGiftDefault's parent, where SetGift attaches it; the default
+        // gift that SetGift hid shows again.
         if (CDGiftDefault.parent.childCount>1)
         {
             DestroyObject(CDGiftDefault.parent.GetChild(1).gameObject);
+            CDGiftDefault.gameObject.SetActive(true);
         }
         // Clears every customised slot back to the default look; slots with no default object are
         // reset by clearing their sprite to null.

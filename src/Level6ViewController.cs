@@ -92,7 +92,7 @@ public class Level6ViewController : BaseView {
 
 
 		StartCoroutine(LoadSpriteAndReplace(pathprefix + "_u.png",candleU));
-		
+		StartCoroutine(LoadSpriteAndReplace(pathprefix + "_d.png",candD));
 
 	}
 	public void OnClickTool6Item(int index)

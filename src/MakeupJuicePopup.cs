@@ -89,6 +89,8 @@ public class MakeupJuicePopup : BasePopUp
 
     public void OnClickJuicerGlass(RectTransform rect)
     {
+        // Disabled until the pour ends so a second tap cannot start another pour.
+        rect.GetComponent<ToolIconButton>().enabled = false;
         GlassNotice.gameObject.SetActive(false);
         StartCoroutine(DropJuicerWater(rect));
     }
@@ -125,6 +127,7 @@ public class MakeupJuicePopup : BasePopUp
         rect.DOLocalRotate(new Vector3(0, 0, 0), 0.5f);
         rect.DOAnchorPos(new Vector2(120, 132), 0.5f);
         yield return new WaitForSeconds(1f);
+        rect.GetComponent<ToolIconButton>().enabled = true;
     }
 
     public void OnDragGaizi(CollisionTriggerTool tool)

@@ -143,6 +143,9 @@ public class PhotoPopUp : BasePopUp
 
     public void OnClickDown()
     {
+        // Nothing to save until the capture has been encoded.
+        if (m_bytes == null)
+            return;
         // Assigning replaces any earlier callback rather than adding one. On denial, only iOS
         // reports a failure here.
         PluginManager.Instance.OnPermissionAction = (value) =>
@@ -202,13 +205,13 @@ public class PhotoPopUp : BasePopUp
             {
                 // Strips the trailing "Assets" (6 characters) so the editor copy lands next to the
                 // project folder.
-                string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
+                string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.jpg";
                 System.IO.File.WriteAllBytes(path, m_bytes);
                 return path;
             }
             else
             {
-                string path = Application.persistentDataPath + "/screenshot.png";
+                string path = Application.persistentDataPath + "/screenshot.jpg";
                 System.IO.File.WriteAllBytes(path, m_bytes);
                 return path;
             }

@@ -328,7 +328,7 @@ public class RingDesignViewController : BaseView
 	}
     void OnTool2Back(UGUIDrag drager)
     {
-        drager.OnTweenOverAction -= OnTool1Back;
+        drager.OnTweenOverAction -= OnTool2Back;
         if (!RingDesignManager.Instance.STEP_2)
         {
             RingDesignManager.Instance.STEP_2 = true;
@@ -462,7 +462,7 @@ public class RingDesignViewController : BaseView
 
     void OnTool4Back(UGUIDrag drager)
     {
-        drager.OnTweenOverAction -= OnTool6Back;
+        drager.OnTweenOverAction -= OnTool4Back;
         if (!RingDesignManager.Instance.STEP_4)
         {
             RingDesignManager.Instance.STEP_4 = true;

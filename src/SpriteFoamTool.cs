@@ -202,7 +202,7 @@ public class SpriteFoamTool : MonoBehaviour
                         //完成
                         float rate = (float)foamsDictionary.Count / (float)m_checkData.checkPoints.Count;
                         // This is checked after each new foam. Once the rate is reached, the drag
-                        // stops and the method returns without sending a final onProgress.
+                        // stops and the loop ends, so the final onProgress reads full.
                         if (rate >= addFoamCompleteRate)
                         {
                             if (!string.IsNullOrEmpty(dragingToolSoundPath))
@@ -222,7 +222,7 @@ public class SpriteFoamTool : MonoBehaviour
                             }
 
                             m_Drager.BackPosition();
-                            return;
+                            break;
                         }
                     }
                 }

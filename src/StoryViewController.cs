@@ -36,6 +36,8 @@ public class StoryViewController : MonoBehaviour
     {
         m_callback = callback;
 
+        // A skip froze the last story; this one plays.
+        skeleton.timeScale = 1.0f;
         skeleton.AnimationName = animationName;
         skeleton.transform.localScale = Vector3.one;
         // Read after AnimationName is set. If it is null, no timed callback is scheduled and only
@@ -46,13 +48,14 @@ public class StoryViewController : MonoBehaviour
         if (touchScale != null)
         {
             // Each StartStory call adds one more listener. Every listener reads the current
-            // m_callback.
+            // m_callback, and the first to run clears it, so the callback runs once.
             touchScale.onTouchClick.AddListener(() =>
             {
                 if (m_callback != null)
                 {
                     skeleton.timeScale = 0.0f;
                     m_callback.Invoke();
+                    m_callback = null;
                     // Also stops RunCallBack so the callback is not invoked twice. A running
                     // dialogue coroutine stops too, before it reaches Hide.
                     StopAllCoroutines();
@@ -77,6 +80,7 @@ public class StoryViewController : MonoBehaviour
         if (m_callback != null)
         {
             m_callback.Invoke();
+            m_callback = null;
         }
     }
 

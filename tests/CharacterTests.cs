@@ -88,4 +88,14 @@ public class CharacterTests : WorldTest
         Host.Run(0.2f);
         Assert.False(On(text.transform.parent));
     }
+
+    [Fact]
+    public void ResetAllDecorationTakesTheSkirtOffForTheDefaultShorts()
+    {
+        CharactorDordania d = Chars();
+        d.ChangeSkirt(new Texture2D(4, 4));
+        d.ResetAllDecoration();
+        Assert.True(!d.IsSkirtShow && !On(d.SkirtSpriteMesh));
+        Assert.True(On(d.ShortDefault) && On(d.ShortLDefault) && On(d.ShortRDefault));
+    }
 }

@@ -179,4 +179,25 @@ public class Level4Tests : WorldTest
         Assert.Equal(1, UnlockManager.instance.GetLevelPlay("Level4"));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void StickerDraggedOutAndBackKeepsItsScale()
+    {
+        StartLevel();
+        OpenTool(3);
+        PickItem(3, 3);
+        Transform sticker = View.stickContainer.GetChild(View.stickContainer.childCount - 1);
+        Vector3 from = sticker.position;
+        Host.PointerDown(OnScreen(from));
+        Host.Step();
+        foreach (Vector3 to in new[] { new Vector3(5, 2, 0), new Vector3(5.2f, 2, 0), from })
+        {
+            Host.PointerMove(OnScreen(to));
+            Host.Step();
+        }
+        Host.PointerUp(OnScreen(from));
+        Host.Run(0.2f);
+        Assert.Equal(Vector3.one, sticker.localScale);
+        Assert.Empty(Host.Errors);
+    }
 }

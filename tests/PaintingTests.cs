@@ -95,7 +95,7 @@ public class PaintingTests : PartsTest
         tool.onComplete = () => done++;
 
         Drag(Path(-2, 2, -2, 1.2f, -1.6f, 1, -1, 1, 0, 1, 1, 1, 2, 1));
-        Assert.Equal(new[] { 0.2f, 0.4f, 0.4f, 0.6f, 0.8f }, progress.ConvertAll(p => (float)Math.Round(p, 4)));
+        Assert.Equal(new[] { 0.2f, 0.4f, 0.4f, 0.6f, 0.8f, 1f }, progress.ConvertAll(p => (float)Math.Round(p, 4)));
         Assert.Equal(4, zone.childCount);
         Assert.True(Mathf.Abs(zone.GetChild(3).localPosition.x - 1) <= 0.25f && Mathf.Abs(zone.GetChild(3).localPosition.y) <= 0.25f);
         Assert.Equal(0, done);

@@ -304,4 +304,25 @@ public class RingDesignTests : WorldTest
         Assert.NotNull(OnCanvas<PresentPopupController>());
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void Story_EachStartEndsOnceAndASkipFreezesOnlyItsOwnStory()
+    {
+        UnlockManager.instance.SaveMapSceneUnlocked("Level4");
+        Host.LoadScene("Level5");
+        Assert.True(Host.RunUntil(() => View.gameObject.activeSelf && BlockLayer.blocks.Count == 0, 10));
+        StoryViewController story = Page.storyViewController;
+        int ends = 0;
+        story.StartStory(() => ends++);
+        story.StartStory(() => ends++);
+        Tap(story.btnSkip);
+        Assert.Equal(1, ends);
+        story.StartStory(() => ends++);
+        Assert.Equal(1f, story.skeleton.timeScale);
+        Host.Run(10.5f);
+        Assert.Equal(2, ends);
+        Tap(story.btnSkip);
+        Assert.Equal(2, ends);
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -248,7 +248,7 @@ public class StorePopupTests : WorldTest
         Host.Run(1);
         var pic = (Texture2D)photo.pic.texture;
         Assert.Equal((1280, 720), (pic.width, pic.height));
-        string path = Application.persistentDataPath + "/screenshot.png";
+        string path = Application.persistentDataPath + "/screenshot.jpg";
         var jpeg = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(path));
         Assert.Equal((1280, 720), (jpeg.Width, jpeg.Height));
 
