@@ -50,7 +50,7 @@ public class PhotoPopUp : BasePopUp
         // it appears only in the photo.
         if(m_camereZone == null || !m_camereZone.activeSelf)
         {
-            logo = Instantiate(logoPrefab) as GameObject;
+            logo = Instantiate(logoPrefab);
         }
         // ReadPixels must wait until the frame has finished rendering.
         yield return new WaitForEndOfFrame();

@@ -135,8 +135,6 @@ public class RingDesignViewController : BaseView
             if (m_Tool0Step == 5)
             {
 
-                string path = "Level4/stone/stone_2_" + m_Tool0Step + ".png";
-
                 tool.SetDragEnable(false);
                 // This handler is added anonymously and is never removed.
                 tool.drager.OnTweenOverAction += (obj) =>
