@@ -247,8 +247,7 @@ public class CharactorHarry : CharactorData {
         SetSprite(SmallLegLeft,sp);
     }
     /// <summary>
-    /// Called from LoadShoesComplete for CharactorPart.SmallLegRight; keep the name as it stands if
-    /// renaming callers.
+    /// Called from LoadShoesComplete for CharactorPart.SmallLegRight.
     /// </summary>
     public void ChangeSamllLegRight(Sprite sp)
     {
