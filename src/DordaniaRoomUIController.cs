@@ -435,12 +435,12 @@ public class DordaniaRoomUIController : MonoBehaviour
         }
     }
 
-    public void OnClickQuestion(GameObject obj) {
+    public void OnClickQuestion(GameObject quest) {
         // Remembered so the answer handlers can hide it. Those handlers need this method to have
         // run first.
-        currentQuest = obj;
+        currentQuest = quest;
         question.Find("question").gameObject.SetActive(false);
-        obj.SetActive(true);
+        quest.SetActive(true);
 
     }
 

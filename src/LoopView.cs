@@ -70,13 +70,13 @@ public class LoopView : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     {
         if (!CanDrag)
             return;
-        float dragone = eventData.position.x - DragStart.x;
+        float dragDelta = eventData.position.x - DragStart.x;
 
-        RefresItemPos(dragone);
+        RefresItemPos(dragDelta);
 
         // A left drag can push the first item off the left edge, and a right drag can push the
         // last item off the right edge. At most one item wraps per event.
-        if (dragone < 0)
+        if (dragDelta < 0)
         {
             CheckFirstItem();
         }

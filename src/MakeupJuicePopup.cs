@@ -33,9 +33,9 @@ public class MakeupJuicePopup : BasePopUp
     {
         if (icons)
         {
-            foreach (var i in icons.GetComponentsInChildren<BaseTool>(true))
+            foreach (var tool in icons.GetComponentsInChildren<BaseTool>(true))
             {
-                i.Unlock();
+                tool.Unlock();
             }
         }
     }

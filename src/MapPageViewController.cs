@@ -113,19 +113,19 @@ public class MapPageViewController : MonoBehaviour {
 		}
 
 	}
-	IEnumerator PlayClickAnim(GameObject obj, int index)
+	IEnumerator PlayClickAnim(GameObject level, int index)
 	{
         // The blocking layer stays up until the scene changes, so a second tap cannot start a
         // second load.
         BlockLayer.Show("BlockLayer2");
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools/paper_open");
-		obj.GetComponent<DragonBones.UnityArmatureComponent>().animation.Play(obj.name, -1);
+		level.GetComponent<DragonBones.UnityArmatureComponent>().animation.Play(level.name, -1);
 		 
 
 		yield return new WaitForSeconds(1f);
 		// After one second the animation is pinned to its end frame, leaving the stage shown as
 		// opened during the two-second voice line.
-		obj.GetComponent<DragonBones.UnityArmatureComponent>(). animation.GotoAndStopByProgress(obj.name, 1f);
+		level.GetComponent<DragonBones.UnityArmatureComponent>(). animation.GotoAndStopByProgress(level.name, 1f);
 		switch (index)
 		{
 			case 0:

@@ -114,8 +114,8 @@ public class MapUIController : MonoBehaviour {
 		ConfirmPopUpController ctrl = ConfirmPopUpController.CreateAlert();
 		// The confirm text is enlarged by 5 points for this prompt only.
 		ctrl.txtInfo.fontSize += 5;
-		ctrl.Show("Reset all progress?",(bool obj) => {
-			if (obj)
+		ctrl.Show("Reset all progress?",(bool confirmed) => {
+			if (confirmed)
 			{
 				// Progress is reset and the character saved before leaving for the home page.
 				UnlockManager.instance.ResetMapLevel();

@@ -178,16 +178,16 @@ public class RingDesignUIcontroller : MonoBehaviour
         BlockLayer.Show("BlockLayer2");
         m_FirstBar.gameObject.SetActive(true);
 
-        int num  = 7;
+        int childLimit  = 7;
         // Child 0 is skipped and at most children 1 to 6 are moved, so a bar with more than seven
         // children slides in only its first six buttons. Each one is pushed 200 units left here
         // and pushed back by the same amount below, so they end where the scene placed them.
-        for (int i = 1; i < (m_FirstBar.childCount < num ? m_FirstBar.childCount : num); i++)
+        for (int i = 1; i < (m_FirstBar.childCount < childLimit ? m_FirstBar.childCount : childLimit); i++)
         {
-            RectTransform rect1 = m_FirstBar.GetChild(i) as RectTransform;
-            Vector2 pos1 = rect1.anchoredPosition;
-            pos1.x -= 200;
-            rect1.anchoredPosition = pos1;
+            RectTransform rect = m_FirstBar.GetChild(i) as RectTransform;
+            Vector2 pos = rect.anchoredPosition;
+            pos.x -= 200;
+            rect.anchoredPosition = pos;
         }
         yield return new WaitForSeconds(0.4f);
 
@@ -199,10 +199,10 @@ public class RingDesignUIcontroller : MonoBehaviour
         yield return new WaitForSeconds(0.05f);
         // This loop must cover the same range as the offset loop above. If it covered fewer
         // children, those buttons would stay 200 units out of place.
-        for (int i = 1; i < (m_FirstBar.childCount < num ? m_FirstBar.childCount : num); i++)
+        for (int i = 1; i < (m_FirstBar.childCount < childLimit ? m_FirstBar.childCount : childLimit); i++)
         {
-            RectTransform rect1 = m_FirstBar.GetChild(i) as RectTransform;
-            rect1.DOAnchorPosX(rect1.anchoredPosition.x + 200, 0.25f).SetEase(Ease.OutBack);
+            RectTransform rect = m_FirstBar.GetChild(i) as RectTransform;
+            rect.DOAnchorPosX(rect.anchoredPosition.x + 200, 0.25f).SetEase(Ease.OutBack);
             yield return new WaitForSeconds(0.1f);
             AudioManager.Instance.PlaySoundEffect("UI/button_common", 1, 0);
         }

@@ -82,7 +82,7 @@ public class SpriteFoamTool : MonoBehaviour
     /// onComplete fires only after the tool has returned to its place, not at the moment the
     /// threshold is reached.
     /// </summary>
-    private void OnTweenBackAction(SpriteDrag obj)
+    private void OnTweenBackAction(SpriteDrag drag)
     {
         if (m_isOver)
         {
@@ -105,7 +105,7 @@ public class SpriteFoamTool : MonoBehaviour
         m_Drager.canDrag = true;
     }
 
-    private void OnBeginDragAction(SpriteDrag obj)
+    private void OnBeginDragAction(SpriteDrag drag)
     {
         if (!string.IsNullOrEmpty(startDragSoundPath))
         {
@@ -134,18 +134,18 @@ public class SpriteFoamTool : MonoBehaviour
         }
     }
 
-    private void OnDragAction(SpriteDrag obj)
+    private void OnDragAction(SpriteDrag drag)
     {
         if (!m_isOver)
         {
             // The tool tip (triggerPos) is preferred over the drag target, so foam appears under
             // the tip rather than under the sprite's pivot.
-            var ur = obj.triggerPos ? obj.triggerPos : obj.dragTarget;
-            AddFoam(ur.position);
+            var target = drag.triggerPos ? drag.triggerPos : drag.dragTarget;
+            AddFoam(target.position);
         }
     }
 
-    private void OnEndDragAction(SpriteDrag obj)
+    private void OnEndDragAction(SpriteDrag drag)
     {
         if (!string.IsNullOrEmpty(dragingToolSoundPath))
         {

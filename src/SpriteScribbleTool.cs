@@ -46,7 +46,7 @@ public class SpriteScribbleTool : MonoBehaviour
         }
     }
 
-    private void OnBeginDragAction(SpriteDrag obj)
+    private void OnBeginDragAction(SpriteDrag drag)
     {
         if (tip)
         {
@@ -72,11 +72,11 @@ public class SpriteScribbleTool : MonoBehaviour
         }
     }
 
-    private void OnDragAction(SpriteDrag obj)
+    private void OnDragAction(SpriteDrag drag)
     {
         // The tip position is preferred over the drag target. The stroke point is given in screen
         // space from Camera.main.
-        var e = obj.triggerPos ? obj.triggerPos : obj.dragTarget;
+        var e = drag.triggerPos ? drag.triggerPos : drag.dragTarget;
         var scenePos = Camera.main.WorldToScreenPoint(e.position);
         var complete = true;
         var progress = 0f;
@@ -140,7 +140,7 @@ public class SpriteScribbleTool : MonoBehaviour
     /// Ends the current stroke so the next drag starts a new stroke instead of continuing from
     /// where this one stopped.
     /// </summary>
-    private void OnEndDragAction(SpriteDrag obj)
+    private void OnEndDragAction(SpriteDrag drag)
     {
         m_render.sprite = m_default;
         for (int i = 0; i < painters.Length; i++)
